@@ -1,0 +1,50 @@
+using DalleMex.Common;
+using DalleMex.Common.AssetBundlesSystem;
+using System.Threading.Tasks;
+using ApplicationNamespace;
+using Game.Model;
+using Game.Presentation;
+using Service;
+using TS2Application.Networking.Models;
+
+namespace TS2Application.Networking {
+    
+    /// <summary>
+    /// Application-wide module context; Init runs the startup settings before game contexts are
+    /// used.
+    /// </summary>
+    public class MainContext : ModuleContext<AFKTrain>, IUnityUpdateContext {
+
+        private GameModelContext _gameModelContext;
+        private bool _forceDeviceId = false;
+        
+        protected override void Init()
+        {
+            var vars = CommonApplication.AppConfig.GetCurrentEnv();
+            
+            UnityEngine.Application.SetStackTraceLogType(UnityEngine.LogType.Log,
+                vars.Logging < Definitions.Environment.EnvironmentDefinition.LoggingType.Error ? UnityEngine.StackTraceLogType.None : UnityEngine.StackTraceLogType.ScriptOnly);
+            // Keeps the screen on while the game runs.
+            UnityEngine.Screen.sleepTimeout = UnityEngine.SleepTimeout.NeverSleep;
+
+            _gameModelContext = CommonApplication.GetContext<GameModelContext>();
+        }
+
+        public async void Finish() {
+            UnityEngine.Debug.Log("Finished!");
+        }
+
+        public void PostStartInitialization() {
+        }
+        
+        private async Task StartGame() {
+        }
+
+        public override void Dispose() {
+            
+        }
+
+        public void TickUpdate() {
+        }
+    }
+}
