@@ -1,6 +1,5 @@
 using DalleMex.InputGestures;
 using UnityEngine;
-using UnityEngine.Assertions;
 using TS2Application.Presentation;
 
 /// <summary>

@@ -3,14 +3,9 @@ using System.Collections;
 using DalleMex.Common;
 using DalleMex.PopupController;
 using Game.Presentation;
-using Game.Presentation.Features.Popups;
-using DalleMex.CascadingConfiguration;
-using TS2Application.Presentation.GameAnalytics;
 using UnityEngine;
 
 using UnityEngine.SceneManagement;
-using ErrorCode = Game.Presentation.Features.Popups.ErrorPopup.ErrorCode;
-using Priority = DalleMex.PopupController.Priority;
 using Scene = UnityEngine.SceneManagement.Scene;
 using Debug = UnityEngine.Debug;
 using Utils;

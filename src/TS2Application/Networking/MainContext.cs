@@ -1,11 +1,8 @@
 using DalleMex.Common;
-using DalleMex.Common.AssetBundlesSystem;
 using System.Threading.Tasks;
 using ApplicationNamespace;
 using Game.Model;
 using Game.Presentation;
-using Service;
-using TS2Application.Networking.Models;
 
 namespace TS2Application.Networking {
     
@@ -23,7 +20,7 @@ namespace TS2Application.Networking {
             var vars = CommonApplication.AppConfig.GetCurrentEnv();
             
             UnityEngine.Application.SetStackTraceLogType(UnityEngine.LogType.Log,
-                vars.Logging < Definitions.Environment.EnvironmentDefinition.LoggingType.Error ? UnityEngine.StackTraceLogType.None : UnityEngine.StackTraceLogType.ScriptOnly);
+                vars.Logging < DalleMex.Libraries.Logging.LogLevel.Error ? UnityEngine.StackTraceLogType.None : UnityEngine.StackTraceLogType.ScriptOnly);
             // Keeps the screen on while the game runs.
             UnityEngine.Screen.sleepTimeout = UnityEngine.SleepTimeout.NeverSleep;
 

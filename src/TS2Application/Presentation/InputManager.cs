@@ -3,11 +3,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using Game.Presentation;
-using Game.Presentation.Animations;
 using TS2Application.Asset;
 using DalleMex.PopupController;
 using UnityEngine.UI;
-using TS2Application.Presentation.Utils;
 
 namespace TS2Application.Presentation {
 	

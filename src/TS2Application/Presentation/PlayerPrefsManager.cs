@@ -44,6 +44,7 @@ namespace TS2Application.Presentation
 		{
 			// Bools are stored as ints 1 and 0; any other stored int reads back as false.
 			UnityEngine.PlayerPrefs.SetInt(SaltWithPid(keyRaw), value ? 1 : 0);
+			DispatchPlayerPrefsChangedEvent(keyRaw);
 		}
 
 		public string GetString(string keyRaw)
@@ -64,6 +65,7 @@ namespace TS2Application.Presentation
 		public void SetString(string keyRaw, string value)
 		{
 			UnityEngine.PlayerPrefs.SetString(SaltWithPid(keyRaw), value);
+			DispatchPlayerPrefsChangedEvent(keyRaw);
 		}
 
 		/// <summary>

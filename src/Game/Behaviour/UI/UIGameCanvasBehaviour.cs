@@ -74,6 +74,7 @@ namespace Game.Behaviour.UI
             BoostsButton.SetOnClickListener(OpenBoostsPopup);
             TrainStatsButton.SetOnClickListener(OpenTrainStatsPopup);
             OptionsButton.SetOnClickListener(OpenOptionsPopup);
+            LevelUpButton.SetOnClickListener(OnLevelUpButtonClicked);
             RepairButton.SetOnClickListener(OnRepairButtonClicked);
             ResetButton.SetOnClickListener(() =>
             {

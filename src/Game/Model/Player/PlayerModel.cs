@@ -1,5 +1,4 @@
 using Game.Model.Player;
-using DalleMex.Common.EventAggregation;
 using UnityEngine;
 
 namespace Game.Model.Player

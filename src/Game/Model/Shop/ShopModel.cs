@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DalleMex.Common.EventAggregation;
-using DalleMex.Common.EventAggregator;
-using DalleMex.Common.Utilities;
 using UnityEngine;
 
 namespace Game.Model.Shop
@@ -25,6 +22,13 @@ namespace Game.Model.Shop
             // Rebuilds DateTime fields from the loaded ticks; without it an offer reads as created
             // and expired at DateTime.MinValue.
             ShopData.Deserialize();
+            // LocoDef and WagonDef are not serialized, so the offer's items get them back by AssetId.
+            var specialOffer = ShopData.SpecialOffer;
+            if (specialOffer?.Locomotive != null)
+            {
+                specialOffer.Locomotive.LocoDef = _modelContext.Definitions.GetLocomotiveAssetDefinition(specialOffer.Locomotive.AssetId);
+            }
+            specialOffer?.Wagons?.ForEach(x => x.WagonDef = _modelContext.Definitions.GetWagonAssetDefinition(x.AssetId));
         }
 
         public void SaveModel()

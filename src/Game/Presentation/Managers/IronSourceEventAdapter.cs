@@ -1,5 +1,4 @@
 using System;
-using Game.Debug;
 
 namespace Game.Presentation.Managers
 {

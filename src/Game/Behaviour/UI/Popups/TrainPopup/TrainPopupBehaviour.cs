@@ -1,13 +1,9 @@
 using System;
-using Game.Behaviour.UI.Popups.FuelDepositPopup;
 using Game.Behaviour.UI.Popups.PowerUpPopup;
 using Game.Behaviour.UI.Popups.StatInfoPopup;
-using Game.Behaviour.UI.Ui;
-using Game.Behaviour.UI.VideoRewardPopup;
 using Game.Model;
 using Game.Model.Player;
 using Game.Presentation;
-using Game.Presentation.RailDaemon.Stores;
 using Game.Presentation.UI;
 using Game.Presentation.UI.Elements;
 using TMPro;

@@ -5,7 +5,6 @@ using Game.Behaviour.UI;
 using Game.Behaviour.UI.Popups.RewardReceivedPopup;
 using Game.Model;
 using DalleMex.Common;
-using DalleMex.Logging.Logger.Level;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

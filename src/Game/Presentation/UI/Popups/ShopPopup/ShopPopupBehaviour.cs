@@ -1,6 +1,5 @@
 using System;
 using Game.Behaviour.UI;
-using Game.Behaviour.UI.Popups.YouAreBrokePopup;
 using Game.Presentation.UI.Elements;
 using UnityEngine;
 using UnityEngine.Serialization;

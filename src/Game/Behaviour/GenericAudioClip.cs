@@ -1,0 +1,8 @@
+namespace Game.Behaviour
+{
+    public enum GenericAudioClip
+    {
+        popup_open,
+        popup_close,
+    }
+}

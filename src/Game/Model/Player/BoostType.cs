@@ -1,0 +1,9 @@
+namespace Game.Model.Player
+{
+	public enum BoostType
+	{
+		RepairCrew,
+		CargoCrew,
+		Navigator
+	}
+}

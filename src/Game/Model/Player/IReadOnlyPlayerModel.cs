@@ -1,0 +1,7 @@
+namespace Game.Model.Player
+{
+	public interface IReadOnlyPlayerModel
+	{
+		string GetPlayerId();
+	}
+}

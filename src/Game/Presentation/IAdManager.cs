@@ -1,0 +1,8 @@
+using System;
+
+namespace Game.Presentation
+{
+    public interface IAdManager : IDisposable
+    {
+    }
+}

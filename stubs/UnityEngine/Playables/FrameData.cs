@@ -1,0 +1,9 @@
+// Stand-in for Unity's FrameData (UnityEngine.Playables): the frame info handed to ProcessFrame.
+namespace UnityEngine.Playables
+{
+    public struct FrameData
+    {
+        public float deltaTime { get; set; }
+        public float weight { get; set; }
+    }
+}

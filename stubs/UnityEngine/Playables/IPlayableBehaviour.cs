@@ -1,0 +1,8 @@
+// Stand-in for Unity's IPlayableBehaviour (UnityEngine.Playables): the behaviour of a ScriptPlayable.
+namespace UnityEngine.Playables
+{
+    public interface IPlayableBehaviour
+    {
+        void ProcessFrame(Playable playable, FrameData info, object playerData);
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for Unity's TrackBindingTypeAttribute (UnityEngine.Timeline): the type of object a track binds to.
+using System;
+
+namespace UnityEngine.Timeline
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class TrackBindingTypeAttribute : Attribute
+    {
+        public readonly Type type;
+
+        public TrackBindingTypeAttribute(Type type)
+        {
+            this.type = type;
+        }
+    }
+}

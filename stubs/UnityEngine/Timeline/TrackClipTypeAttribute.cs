@@ -1,0 +1,16 @@
+// Stand-in for Unity's TrackClipTypeAttribute (UnityEngine.Timeline): the clip asset type a track holds.
+using System;
+
+namespace UnityEngine.Timeline
+{
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class TrackClipTypeAttribute : Attribute
+    {
+        public readonly Type inspectedType;
+
+        public TrackClipTypeAttribute(Type clipClass)
+        {
+            inspectedType = clipClass;
+        }
+    }
+}
