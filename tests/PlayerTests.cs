@@ -16,8 +16,6 @@ namespace Tests
         public void NewGameOpensTheTutorialOverTheHud()
         {
             StartGame();
-            // The materials panel refreshes every 17th frame.
-            Frames(17);
 
             Assert.True(Model.WarehouseModel.IsNewGame);
             var screen = StandInPlayer.Screen.Show();

@@ -12,7 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> Components = new List<Component>();
         [NonSerialized] internal SceneData SceneData;
         [NonSerialized] internal bool IsPlaceholder;
-        [NonSerialized] internal readonly long CreationOrder;
         [NonSerialized] private bool _activeSelf = true;
         [NonSerialized] private Transform _transform;
 
@@ -23,7 +22,6 @@ namespace UnityEngine
         public GameObject(string name)
         {
             this.name = name;
-            CreationOrder = Engine.NextCreationOrder();
             _transform = (Transform)ComponentFactory.Create(typeof(Transform), this);
             Components.Add(_transform);
             Engine.Register(this);

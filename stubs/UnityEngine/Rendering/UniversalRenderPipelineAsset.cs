@@ -1,11 +1,4 @@
-// Stand-in for Unity's URP asset (UnityEngine.Rendering.Universal); the namespace UnityEngine.Rendering is named here too.
-namespace UnityEngine.Rendering
-{
-    internal static class RenderingNamespace
-    {
-    }
-}
-
+// Stand-in for Unity's URP asset (UnityEngine.Rendering.Universal, which also makes UnityEngine.Rendering exist).
 namespace UnityEngine.Rendering.Universal
 {
     public class UniversalRenderPipelineAsset : ScriptableObject

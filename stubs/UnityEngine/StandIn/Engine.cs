@@ -14,7 +14,6 @@ namespace UnityEngine.StandIn
         private static readonly List<GameObject> _objects = new List<GameObject>();
         private static readonly List<(Object target, float due, bool endOfFrame)> _destroys = new List<(Object, float, bool)>();
         private static FrameSynchronizationContext _context = new FrameSynchronizationContext();
-        private static long _creationOrder;
         private static string _resourcesPath;
 
         /// <summary>While above zero, new GameObjects are assets (out of every scene).</summary>
@@ -123,8 +122,6 @@ namespace UnityEngine.StandIn
             }
             PlayerPrefs.Save();
         }
-
-        internal static long NextCreationOrder() => ++_creationOrder;
 
         internal static void Register(GameObject go)
         {

@@ -82,6 +82,7 @@ namespace Game.Behaviour.UI
                 Context.GameModel.WarehouseModel.Init();
             });
             
+            MaterialsPanel.Init();
             MaterialsPanel.EnableTooltips();
             DistanceTooltipButton.SetOnClickListener(()=>FloatingNotificationTextProvider.ShowText("Distance", 2));
             DurabilityTooltipButton.SetOnClickListener(()=>FloatingNotificationTextProvider.ShowText("Durability", 2));
