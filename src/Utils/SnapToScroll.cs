@@ -195,7 +195,7 @@ namespace Utils
         private float GetPositionOfIndex(int index)
         {
             // LeftToRight and TopToBottom move the content negative as the index grows, the other
-            // two positive. Offset is always subtracted.
+            // two positive, mirrored with the offset.
             switch (ScrollDirection)
             {
                 case Scrollbar.Direction.LeftToRight:
@@ -203,7 +203,7 @@ namespace Utils
                     return -index * UnitSize - Offset;
                 case Scrollbar.Direction.RightToLeft:
                 case Scrollbar.Direction.BottomToTop:
-                    return index * UnitSize - Offset;
+                    return index * UnitSize + Offset;
                 default:
                     throw new ArgumentOutOfRangeException();
             }

@@ -81,8 +81,15 @@ namespace StandInPlayer
             canvas.World = world.gameObject;
             Object.Instantiate(canvas).name = "Canvas";
 
+            // The ground the camera keeps its clearance over, and the area it may pan across.
+            var ground = new GameObject("Ground").AddComponent<BoxCollider>();
+            ground.size = new Vector3(2000f, 1f, 2000f);
+            ground.center = new Vector3(0f, -0.5f, 0f);
             var rig = new GameObject("CameraRig");
             var camera = Resources.Load<CameraBehaviour>("Camera");
+            camera.ColliderObject = ground;
+            camera.PanParameters.CollisionRectangleLB = new Vector3(-1000f, 0f, -1000f);
+            camera.PanParameters.CollisionRectangleRT = new Vector3(1000f, 0f, 1000f);
             camera.transform.localPosition = new Vector3(0f, 250f, -250f);
             camera.transform.localRotation = Quaternion.Euler(45f, 0f, 0f);
             camera.GetComponent<Camera>();
