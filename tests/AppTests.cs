@@ -22,23 +22,13 @@ namespace Tests
         [Fact]
         public void TheApplicationBuildsItsContextsAndLoadsTheScenesInOrder()
         {
-            var log = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(log);
-            try
-            {
-                StartGame();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            var log = Logged(StartGame);
 
             var application = (AFKTrain)ApplicationContextComponent.Current;
             Assert.Equal("1.3", application.AppConfig.GetClientVersion());
             Assert.True(application.AppConfig.CompareCurrentEnvName("Production"));
             Assert.Same(application.GetContext<GameModelContext>(), Context.GameModel);
-            var states = log.ToString().Split('\n').Select(x => x.Trim()).Where(x => x.StartsWith("State")).ToArray();
+            var states = log.Split('\n').Select(x => x.Trim()).Where(x => x.StartsWith("State")).ToArray();
             Assert.Equal(new[] { "StateWaitingForInit", "StateLoadScenes", "StateStartSceneLoaded", "StateLoadInGame", "StateGameSceneLoaded" }, states);
             Frames(1);
             Assert.Equal("GameScene", SceneManager.GetActiveScene().name);

@@ -42,8 +42,6 @@ namespace UnityEngine
 
         public void Stop() => _playing = false;
 
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
+        public void PlayOneShot(AudioClip clip) => _playing |= clip != null;
     }
 }

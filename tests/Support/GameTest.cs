@@ -33,6 +33,26 @@ namespace Tests.Support
             Engine.Reset();
         }
 
+        /// <summary>
+        /// What the action writes to the console.
+        /// </summary>
+        protected static string Logged(Action action)
+        {
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            return log.ToString();
+        }
+
         protected static void Frames(int count)
         {
             for (var i = 0; i < count; i++)

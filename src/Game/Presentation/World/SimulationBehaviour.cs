@@ -14,7 +14,7 @@ namespace Game.Presentation.World
         private void Update()
         {
             if (Input.GetKeyDown(KeyCode.Escape)) {
-                Context.PopupManager.Open<Behaviour.UI.Popups.OptionsPopup.OptionsPopupBehaviour>();
+                Context.PopupManager.Open<Behaviour.UI.Popups.OptionsPopup.OptionsPopupBehaviour>().Init(null);
             }
 
             // Null-conditional so frames before the model exists skip the simulation instead of

@@ -71,6 +71,8 @@ namespace Game.Presentation.UI.Popups.ShopPopup
             VideoButton.interactable = true;
             
             Context.GameModel.WarehouseModel.AddGemPack(_definition);
+            // The wait starts now, so the button shows it at once instead of at the next refresh.
+            RefreshVideoAvailableIn();
             Context.PopupManager.Open<RewardReceivedPopupBehaviour>().InitGems(_definition.GemAmount);
         }
 
