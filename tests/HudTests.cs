@@ -54,12 +54,12 @@ namespace Tests
             var screen = Screen;
             Assert.Contains("MaterialsPanel/MaterialCoal/ValueText: \"1234\"", screen);
             Assert.Contains("DistanceText: \"2.5/5\"", screen);
-            Assert.Contains("DurabilityText: \"50/200\"", screen);
+            Assert.Contains("DurabilityText: \"50/400\"", screen);
             Assert.Contains("BoostCountText: \"1\"", screen);
             Assert.Equal(0.5f, Hud.DistanceProgress.fillAmount, 2);
-            // At twice 60 an hour 2.5 take 75 s; 50 durability at 20 a minute lasts 150 s, after the crew's 30 min.
+            // At twice 60 an hour 2.5 take 75 s; 50 durability at 40 a minute lasts 75 s, after the crew's 30 min.
             AssertTimeLeft(TimeSpan.FromSeconds(75), Hud.DistanceRemainingText.text);
-            AssertTimeLeft(TimeSpan.FromSeconds(150 + 1800), Hud.DurabilityRemainingText.text);
+            AssertTimeLeft(TimeSpan.FromSeconds(75 + 1800), Hud.DurabilityRemainingText.text);
             Assert.True(Hud.DurabilityLockIcon.gameObject.activeSelf);
             Assert.True(Hud.GemVideoRewardMark.activeSelf);
             Assert.False(Hud.PowerUpNotify.activeSelf);
@@ -75,8 +75,8 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(181, false)]
-        [InlineData(180, true)]
+        [InlineData(361, false)]
+        [InlineData(360, true)]
         public void RepairIsOfferedAtNinetyPercentDurabilityOrLessAndRefillsIt(double durability, bool offered)
         {
             StartAtTheHud();
@@ -87,7 +87,7 @@ namespace Tests
             Assert.Equal(offered, StandInPlayer.Screen.Click("RepairButton"));
             Frames(1);
 
-            Assert.Equal(offered ? 200 : durability, Warehouse.CurrentDurability);
+            Assert.Equal(offered ? 400 : durability, Warehouse.CurrentDurability);
             Assert.False(Hud.RepairButton.interactable);
         }
 
@@ -107,7 +107,7 @@ namespace Tests
             Click("LevelUpButton");
 
             Assert.Equal(2, Train.Level);
-            Assert.Equal(250, Warehouse.CurrentDurability);
+            Assert.Equal(500, Warehouse.CurrentDurability);
             Refresh(13);
             Assert.Contains("DistanceText: \"0.0/20\"", Screen);
             Assert.False(Hud.LevelUpButton.interactable);

@@ -14,10 +14,18 @@ namespace Tests
     /// </summary>
     public class ModelTests : EngineTest
     {
-        private readonly GameModelContext _model = new GameModelContext();
+        private readonly GameModelContext _model;
 
         private WarehouseModel Warehouse => _model.WarehouseModel;
         private TrainModel Train => _model.TrainModel;
+
+        /// <summary>
+        /// Built after the engine is reset, so no earlier test's save is loaded.
+        /// </summary>
+        public ModelTests()
+        {
+            _model = new GameModelContext();
+        }
 
         [Fact]
         public void FirstStartMakesTheNewTrainAndWarehouse()

@@ -190,7 +190,7 @@ namespace Tests
 
             Assert.DoesNotContain("Can't load", output);
             Assert.Equal(13, Regex.Matches(output, @"Definition file \w+ loaded!").Count);
-            Assert.Equal(20, definitions.GetMainDefinition(1).DurabilityLoss);
+            Assert.Equal(40, definitions.GetMainDefinition(1).DurabilityLoss);
             Assert.Equal(3, definitions.GetLocomotiveDefinition(1).PowerMax);
             Assert.Equal(20, definitions.GetWagonDefinition(1).WagonCargoMax);
             Assert.Equal(-10, definitions.GetLocoStatsCapDefinition().DurabilityLoss);

@@ -39,7 +39,7 @@ namespace Tests
             Click("SpeedBoostButton");
             Refresh(17);
 
-            Assert.Equal(200, Warehouse.CurrentDurability);
+            Assert.Equal(400, Warehouse.CurrentDurability);
             Assert.All(states, x => Assert.Equal("Active", x.CurrentState));
             AssertTimeLeft(TimeSpan.FromMinutes(30), popup.SpeedBoostTimeText.text);
 
@@ -61,7 +61,7 @@ namespace Tests
             StartAtTheHud();
             Train.TrainData.GetUpgradeData(StatType.CargoBonus).UpgradeLevel = 9;
             var popup = OpenStats();
-            Assert.Contains("CargoValue: \"28/min\"", Screen);
+            Assert.Contains("CargoValue: \"95/min\"", Screen);
             var price = Train.GetUpgradePrice(StatType.Speed);
             Assert.Equal(price.Select(x => x.Amount.ToString()), popup.SpeedPrices.Item.Take(2).Select(x => x.ValueText.text));
 
@@ -128,7 +128,7 @@ namespace Tests
 
             var powerUp = Assert.IsType<PowerUpPopupBehaviour>(TopPopup);
             var gains = new[] { powerUp.PowerValue, powerUp.SpeedValue, powerUp.DurabilityValue, powerUp.CargoValue, powerUp.WearValue };
-            Assert.Equal("+1 +10 +50 +10 +2", string.Join(" ", gains.Select(x => x.text)));
+            Assert.Equal("+1 +10 +100 +50 +2", string.Join(" ", gains.Select(x => x.text)));
             Assert.False(powerUp.ConfirmButton.gameObject.activeSelf);
 
             Warehouse.WarehouseData.CurrentDistance = 5;

@@ -110,7 +110,7 @@ namespace Tests
             Warehouse.AddWagon(worse);
             var popup = Open();
             Click("LeftButton");
-            Assert.Contains("LocomotiveIncomeInfoPanel/MaterialWood/ValueText: \"20/min\"", Screen);
+            Assert.Contains("LocomotiveIncomeInfoPanel/MaterialWood/ValueText: \"60/min\"", Screen);
 
             // Best first: wood 30, coal 10, steel 10, wood 5, against the equipped wood 10.
             var panels = Wagons(popup);
@@ -121,7 +121,7 @@ namespace Tests
             Refresh(3);
 
             Assert.Same(better, Train.Wagons[0]);
-            Assert.Contains("WagonIncomeInfoPanel/MaterialWood/ValueText: \"40/min\"", Screen);
+            Assert.Contains("WagonIncomeInfoPanel/MaterialWood/ValueText: \"80/min\"", Screen);
             Assert.All(Wagons(popup), x => Assert.True(x.ArrowWorse.activeSelf));
         }
     }
