@@ -2,28 +2,14 @@
 public class IronSourcePlacement
 {
     private readonly string _placementName;
-    private readonly string _rewardName;
-    private readonly int _rewardAmount;
 
-    public IronSourcePlacement(string placementName, string rewardName = null, int rewardAmount = 0)
+    public IronSourcePlacement(string placementName)
     {
         _placementName = placementName;
-        _rewardName = rewardName;
-        _rewardAmount = rewardAmount;
     }
 
     public string getPlacementName()
     {
         return _placementName;
-    }
-
-    public string getRewardName()
-    {
-        return _rewardName;
-    }
-
-    public int getRewardAmount()
-    {
-        return _rewardAmount;
     }
 }

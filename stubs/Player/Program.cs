@@ -79,7 +79,14 @@ namespace StandInPlayer
                     }
                     break;
                 case "key":
-                    Engine.PressKey(Enum.Parse<KeyCode>(words[1], true));
+                    if (Enum.TryParse<KeyCode>(words[1], true, out var key))
+                    {
+                        Engine.PressKey(key);
+                    }
+                    else
+                    {
+                        Console.WriteLine($"No key {words[1]} (the game reads {string.Join(", ", Enum.GetNames<KeyCode>())})");
+                    }
                     break;
                 case "drag":
                     Gestures.Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])), NextFrame);

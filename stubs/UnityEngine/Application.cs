@@ -16,18 +16,13 @@ namespace UnityEngine
 
     public enum LogType
     {
-        Error = 0,
-        Assert = 1,
-        Warning = 2,
-        Log = 3,
-        Exception = 4
+        Log = 3
     }
 
     public enum StackTraceLogType
     {
         None = 0,
-        ScriptOnly = 1,
-        Full = 2
+        ScriptOnly = 1
     }
 
     public static class Application
@@ -38,8 +33,6 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-
-        public static bool isPlaying => true;
 
         /// <summary>The folder in PERSISTENT_DATA_PATH, else ~/.local/share/AFKTrain.</summary>
         public static string persistentDataPath =>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioSource (UnityEngine): keeps clip, loop, volume and whether it plays; no sound.
+// Stand-in for Unity's AudioSource (UnityEngine): keeps clip, loop and whether it plays; no sound.
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private bool m_Loop;
-        [SerializeField] private float m_Volume = 1f;
         [SerializeField] private AudioMixerGroup m_Output;
         private bool _playing;
 
@@ -21,12 +20,6 @@ namespace UnityEngine
         {
             get => m_Loop;
             set => m_Loop = value;
-        }
-
-        public float volume
-        {
-            get => m_Volume;
-            set => m_Volume = Mathf.Clamp01(value);
         }
 
         public AudioMixerGroup outputAudioMixerGroup

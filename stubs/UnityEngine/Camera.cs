@@ -1,7 +1,5 @@
 // Stand-in for Unity's Camera (UnityEngine): a perspective projection from its transform onto the Screen.
 using System;
-using System.Linq;
-using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -10,23 +8,11 @@ namespace UnityEngine
         [SerializeField] private float m_FieldOfView = 60f;
         [SerializeField] private float m_NearClipPlane = 0.3f;
 
-        /// <summary>The first enabled camera tagged MainCamera, or null.</summary>
-        public static Camera main => Engine.LiveObjectsInOrder()
-            .Where(g => g.activeInHierarchy && g.tag == "MainCamera")
-            .Select(g => g.FindComponent(typeof(Camera)) as Camera)
-            .FirstOrDefault(c => c != null && c.enabled);
-
         /// <summary>Vertical field of view in degrees.</summary>
         public float fieldOfView
         {
             get => m_FieldOfView;
             set => m_FieldOfView = value;
-        }
-
-        public float nearClipPlane
-        {
-            get => m_NearClipPlane;
-            set => m_NearClipPlane = value;
         }
 
         public float aspect => Screen.width / (float)Screen.height;

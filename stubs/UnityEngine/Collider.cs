@@ -4,7 +4,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public float distance { get; set; }
     }
 
     public abstract class Collider : Component
@@ -20,7 +19,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            hitInfo = new RaycastHit { point = ray.GetPoint(distance), distance = distance };
+            hitInfo = new RaycastHit { point = ray.GetPoint(distance) };
             return true;
         }
     }

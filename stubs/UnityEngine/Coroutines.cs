@@ -6,11 +6,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float Seconds;
 
@@ -20,11 +16,11 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal enum WaitKind
         {
@@ -59,14 +55,6 @@ namespace UnityEngine
             _running.Add(coroutine);
             Step(coroutine);
             return coroutine;
-        }
-
-        internal static void Stop(MonoBehaviour owner, Coroutine coroutine)
-        {
-            if (coroutine != null && coroutine.Owner == owner)
-            {
-                coroutine.Done = true;
-            }
         }
 
         internal static void StopAll(MonoBehaviour owner)

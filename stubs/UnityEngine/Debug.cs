@@ -7,15 +7,9 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
 
-        public static void Log(object message, Object context) => Console.WriteLine(message);
-
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
-
-        public static void LogError(object message, Object context) => LogError(message);
 
         /// <summary>The exception and where it was thrown (the first frame of its stack trace).</summary>
         public static void LogException(Exception exception)

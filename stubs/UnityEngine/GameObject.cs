@@ -15,10 +15,6 @@ namespace UnityEngine
         [NonSerialized] private bool _activeSelf = true;
         [NonSerialized] private Transform _transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -32,7 +28,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => _activeSelf;
-        public Scene scene => new Scene(transform.root.gameObject.SceneData);
 
         /// <summary>False for assets (prefabs) and for objects under an inactive parent.</summary>
         public bool activeInHierarchy
@@ -86,7 +81,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                foreach (Type required in new[] { require.m_Type0 })
                 {
                     if (required == null)
                     {
@@ -144,8 +139,6 @@ namespace UnityEngine
         }
 
         public T[] GetComponents<T>() => Components.Where(c => !c._destroyed).OfType<T>().ToArray();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _transform.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _transform.GetComponentsInChildren<T>(includeInactive);
 

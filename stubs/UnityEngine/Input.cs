@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         Began = 0,
         Moved = 1,
-        Stationary = 2,
         Ended = 3,
         Canceled = 4
     }
@@ -40,7 +39,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount => _touches.Length;
-        public static Touch[] touches => (Touch[])_touches.Clone();
         public static Gyroscope gyro { get; private set; } = new Gyroscope();
 
         public static Touch GetTouch(int index)
@@ -52,7 +50,6 @@ namespace UnityEngine
             return _touches[index];
         }
 
-        public static bool GetKey(KeyCode key) => _keysDown.Contains(key);
         public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
 
         public static bool GetMouseButton(int button) => button == 0 && _mouseButton;

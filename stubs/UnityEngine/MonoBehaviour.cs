@@ -15,9 +15,5 @@ namespace UnityEngine
             }
             return Coroutines.Start(this, routine);
         }
-
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);
-
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
     }
 }

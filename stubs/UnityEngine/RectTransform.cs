@@ -5,8 +5,7 @@ namespace UnityEngine
     {
         public enum Axis
         {
-            Horizontal = 0,
-            Vertical = 1
+            Horizontal = 0
         }
 
         [SerializeField] private Vector2 m_SizeDelta = new Vector2(100f, 100f);

@@ -15,8 +15,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
         public static float dpi => 160f;
         public static Resolution currentResolution => new Resolution { width = width, height = height };
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;

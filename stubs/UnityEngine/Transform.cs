@@ -1,4 +1,4 @@
-// Stand-in for Unity's Transform (UnityEngine): hierarchy, local and world position, rotation, scale.
+// Stand-in for Unity's Transform (UnityEngine): hierarchy, local and world position, rotation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,14 +12,12 @@ namespace UnityEngine
         [NonSerialized] private List<Transform> _children = new List<Transform>();
         [NonSerialized] private Vector3 _localPosition = Vector3.zero;
         [NonSerialized] private Quaternion _localRotation = Quaternion.identity;
-        [NonSerialized] private Vector3 _localScale = Vector3.one;
 
         internal IReadOnlyList<Transform> Children => _children;
 
         public Transform parent
         {
             get => _parent;
-            set => SetParent(value, true);
         }
 
         public Transform root
@@ -53,12 +51,6 @@ namespace UnityEngine
             set => _localRotation = value;
         }
 
-        public Vector3 localScale
-        {
-            get => _localScale;
-            set => _localScale = value;
-        }
-
         public Vector3 localEulerAngles
         {
             get => _localRotation.eulerAngles;
@@ -80,11 +72,9 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
         }
 
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 forward => rotation * Vector3.forward;
 
@@ -92,7 +82,7 @@ namespace UnityEngine
         {
             get
             {
-                Matrix4x4 local = Matrix4x4.TRS(_localPosition, _localRotation, _localScale);
+                Matrix4x4 local = Matrix4x4.TRS(_localPosition, _localRotation, Vector3.one);
                 return _parent == null ? local : _parent.localToWorldMatrix * local;
             }
         }
@@ -135,42 +125,6 @@ namespace UnityEngine
                 rotation = worldRotation;
             }
             Lifecycle.SyncTree(gameObject);
-        }
-
-        /// <summary>A direct child by name, or a path of names joined by '/'.</summary>
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform child in current._children)
-                {
-                    if (child.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
-            }
-            return current;
-        }
-
-        public new T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            foreach (Component c in Walk(includeInactive, true))
-            {
-                if (c is T found)
-                {
-                    return found;
-                }
-            }
-            return default;
         }
 
         public new T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -220,7 +174,6 @@ namespace UnityEngine
             other._children = _children;
             other._localPosition = _localPosition;
             other._localRotation = _localRotation;
-            other._localScale = _localScale;
             if (_parent != null)
             {
                 _parent._children[_parent._children.IndexOf(this)] = other;
@@ -238,7 +191,6 @@ namespace UnityEngine
         {
             _localPosition = source._localPosition;
             _localRotation = source._localRotation;
-            _localScale = source._localScale;
         }
 
         /// <summary>Links a child without scene bookkeeping or callbacks (used while building clones and placeholders).</summary>

@@ -1,32 +1,23 @@
 // Stand-in for Unity's pointer event interfaces (UnityEngine.EventSystems).
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler
+    public interface IPointerDownHandler
     {
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
-        void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
-        void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
-        void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IEndDragHandler
     {
-        void OnDrag(PointerEventData eventData);
-    }
-
-    public interface IEndDragHandler : IEventSystemHandler
-    {
-        void OnEndDrag(PointerEventData eventData);
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : UIBehaviour
+    public class EventSystem : MonoBehaviour
     {
         private static EventSystem _current;
 

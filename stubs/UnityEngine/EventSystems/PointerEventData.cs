@@ -1,16 +1,9 @@
-// Stand-in for Unity's PointerEventData, BaseEventData and RaycastResult (UnityEngine.EventSystems).
+// Stand-in for Unity's PointerEventData and RaycastResult (UnityEngine.EventSystems).
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
         }
 
@@ -21,6 +14,6 @@ namespace UnityEngine.EventSystems
 
     public struct RaycastResult
     {
-        public GameObject gameObject { get; set; }
+        public GameObject gameObject { get; }
     }
 }

@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Bounds : IEquatable<Bounds>
+    public struct Bounds
     {
         private Vector3 _center;
         private Vector3 _extents;
@@ -18,31 +18,21 @@ namespace UnityEngine
         public Vector3 center
         {
             get => _center;
-            set => _center = value;
         }
 
         public Vector3 size
         {
             get => _extents * 2f;
-            set => _extents = value * 0.5f;
-        }
-
-        public Vector3 extents
-        {
-            get => _extents;
-            set => _extents = value;
         }
 
         public Vector3 min
         {
             get => _center - _extents;
-            set => SetMinMax(value, max);
         }
 
         public Vector3 max
         {
             get => _center + _extents;
-            set => SetMinMax(min, value);
         }
 
         public void SetMinMax(Vector3 min, Vector3 max)
@@ -69,30 +59,9 @@ namespace UnityEngine
                 Mathf.Clamp(point.z, lo.z, hi.z));
         }
 
-        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
-
-        /// <summary>Grows the size (not the extents) by amount on every axis.</summary>
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            _extents += new Vector3(amount, amount, amount);
-        }
-
         public void Expand(Vector3 amount) => _extents += amount * 0.5f;
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
-        }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 lo = min, hi = max, blo = bounds.min, bhi = bounds.max;
-            return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-        }
 
         /// <summary>
         /// Slab test as Unity: distance to where the ray enters the box, negative when the ray
@@ -120,14 +89,5 @@ namespace UnityEngine
             distance = tMin;
             return true;
         }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs) => lhs._center == rhs._center && lhs._extents == rhs._extents;
-        public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
-
-        public bool Equals(Bounds other) => _center.Equals(other._center) && _extents.Equals(other._extents);
-        public override bool Equals(object other) => other is Bounds b && Equals(b);
-        public override int GetHashCode() => HashCode.Combine(_center, _extents);
-
-        public override string ToString() => $"Center: {_center}, Extents: {_extents}";
     }
 }

@@ -21,22 +21,6 @@ namespace UnityEngine
             _distance = d;
         }
 
-        public Vector3 normal
-        {
-            get => _normal;
-            set => _normal = value;
-        }
-
-        /// <summary>Distance from the origin along the normal, negated (dot(normal, p) + distance = 0 on the plane).</summary>
-        public float distance
-        {
-            get => _distance;
-            set => _distance = value;
-        }
-
-        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(_normal, point) + _distance;
-        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
-
         /// <summary>
         /// As Unity: false with enter 0 when the ray runs parallel; otherwise enter is the signed
         /// distance along the ray, and the result is whether it is above 0 (a plane behind the
@@ -54,7 +38,5 @@ namespace UnityEngine
             enter = ndot / vdot;
             return enter > 0f;
         }
-
-        public override string ToString() => $"(normal:{_normal}, distance:{_distance.ToString("F2", System.Globalization.CultureInfo.InvariantCulture)})";
     }
 }

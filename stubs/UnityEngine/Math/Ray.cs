@@ -29,7 +29,5 @@ namespace UnityEngine
         }
 
         public Vector3 GetPoint(float distance) => _origin + _direction * distance;
-
-        public override string ToString() => $"Origin: {_origin}, Dir: {_direction}";
     }
 }

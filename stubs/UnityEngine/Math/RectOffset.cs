@@ -8,19 +8,14 @@ namespace UnityEngine
     {
         public int left;
         public int right;
-        public int top;
-        public int bottom;
 
         public RectOffset() { }
 
         public RectOffset(int left, int right, int top, int bottom)
         {
-            this.left = left; this.right = right; this.top = top; this.bottom = bottom;
+            this.left = left; this.right = right;
         }
 
         public int horizontal => left + right;
-        public int vertical => top + bottom;
-
-        public override string ToString() => $"RectOffset (l:{left} r:{right} t:{top} b:{bottom})";
     }
 }

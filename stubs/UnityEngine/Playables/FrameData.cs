@@ -3,7 +3,5 @@ namespace UnityEngine.Playables
 {
     public struct FrameData
     {
-        public float deltaTime { get; set; }
-        public float weight { get; set; }
     }
 }

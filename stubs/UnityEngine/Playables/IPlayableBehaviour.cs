@@ -3,6 +3,5 @@ namespace UnityEngine.Playables
 {
     public interface IPlayableBehaviour
     {
-        void ProcessFrame(Playable playable, FrameData info, object playerData);
     }
 }

@@ -14,9 +14,5 @@ namespace UnityEngine.Playables
         /// <summary>A playable with no behaviour and inputCount empty inputs.</summary>
         public static Playable Create(PlayableGraph graph, int inputCount = 0) =>
             new Playable(PlayableNode.Create(graph, inputCount, null));
-
-        public bool Equals(Playable other) => _node == other._node;
-        public override bool Equals(object obj) => obj is Playable other && Equals(other);
-        public override int GetHashCode() => _node?.GetHashCode() ?? 0;
     }
 }

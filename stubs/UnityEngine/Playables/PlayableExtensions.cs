@@ -6,16 +6,10 @@ namespace UnityEngine.Playables
     public static class PlayableExtensions
     {
         public static bool IsValid<U>(this U playable) where U : struct, IPlayable =>
-            playable.Node != null && !playable.Node.Destroyed;
-
-        public static bool IsNull<U>(this U playable) where U : struct, IPlayable => !playable.IsValid();
+            playable.Node != null;
 
         public static int GetInputCount<U>(this U playable) where U : struct, IPlayable =>
             playable.IsValid() ? playable.Node.Inputs.Count : 0;
-
-        /// <summary>Grows or shrinks the inputs; new ones are unconnected with weight 0.</summary>
-        public static void SetInputCount<U>(this U playable, int value) where U : struct, IPlayable =>
-            Valid(playable).SetInputCount(value);
 
         /// <summary>The playable connected to that input, or Playable.Null.</summary>
         public static Playable GetInput<U>(this U playable, int inputPort) where U : struct, IPlayable =>
@@ -26,15 +20,6 @@ namespace UnityEngine.Playables
 
         public static void SetInputWeight<U>(this U playable, int inputIndex, float weight) where U : struct, IPlayable =>
             Valid(playable).Weights[CheckPort(playable, inputIndex)] = weight;
-
-        public static int GetOutputCount<U>(this U playable) where U : struct, IPlayable =>
-            playable.IsValid() ? playable.Node.Outputs.Length : 0;
-
-        public static Playable GetOutput<U>(this U playable, int outputPort) where U : struct, IPlayable =>
-            new Playable(Valid(playable).Outputs[outputPort]);
-
-        public static PlayableGraph GetGraph<U>(this U playable) where U : struct, IPlayable =>
-            new PlayableGraph { _data = Valid(playable).Graph };
 
         private static PlayableNode Valid<U>(U playable) where U : struct, IPlayable
         {

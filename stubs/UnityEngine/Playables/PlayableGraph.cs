@@ -8,27 +8,13 @@ namespace UnityEngine.Playables
     {
         internal sealed class Data
         {
-            public readonly List<PlayableNode> Nodes = new List<PlayableNode>();
-            public bool Destroyed;
         }
 
         internal Data _data;
 
         public static PlayableGraph Create() => new PlayableGraph { _data = new Data() };
-        public static PlayableGraph Create(string name) => Create();
 
-        public bool IsValid() => _data != null && !_data.Destroyed;
-
-        /// <summary>Destroys the graph and every playable in it.</summary>
-        public void Destroy()
-        {
-            if (!IsValid()) return;
-            foreach (var node in _data.Nodes) node.Destroyed = true;
-            _data.Nodes.Clear();
-            _data.Destroyed = true;
-        }
-
-        public int GetPlayableCount() => IsValid() ? _data.Nodes.Count : 0;
+        public bool IsValid() => _data != null;
 
         /// <summary>
         /// Feeds output port sourceOutputPort of source into input port destinationInputPort of
@@ -39,7 +25,7 @@ namespace UnityEngine.Playables
             where V : struct, IPlayable
         {
             PlayableNode src = source.Node, dst = destination.Node;
-            if (!IsValid() || src == null || src.Destroyed || dst == null || dst.Destroyed
+            if (!IsValid() || src == null || dst == null
                 || src.Graph != _data || dst.Graph != _data)
             {
                 Debug.LogError("Cannot connect: invalid playable or graph.");
@@ -55,23 +41,12 @@ namespace UnityEngine.Playables
             dst.Inputs[destinationInputPort] = src;
             return true;
         }
-
-        public void Disconnect<U>(U input, int inputPort) where U : struct, IPlayable
-        {
-            PlayableNode dst = input.Node;
-            if (dst == null || inputPort < 0 || inputPort >= dst.Inputs.Count || dst.Inputs[inputPort] == null) return;
-            PlayableNode src = dst.Inputs[inputPort];
-            int outPort = Array.IndexOf(src.Outputs, dst);
-            if (outPort >= 0) src.Outputs[outPort] = null;
-            dst.Inputs[inputPort] = null;
-        }
     }
 
     /// <summary>One playable in a graph (Unity's PlayableHandle): its inputs, their weights, its outputs, its behaviour.</summary>
     internal sealed class PlayableNode
     {
         public PlayableGraph.Data Graph;
-        public bool Destroyed;
         public object Behaviour;
         public readonly List<PlayableNode> Inputs = new List<PlayableNode>();
         public readonly List<float> Weights = new List<float>();
@@ -82,7 +57,6 @@ namespace UnityEngine.Playables
             if (!graph.IsValid()) throw new InvalidOperationException("The PlayableGraph is invalid.");
             var node = new PlayableNode { Graph = graph._data, Behaviour = behaviour };
             node.SetInputCount(inputCount);
-            graph._data.Nodes.Add(node);
             return node;
         }
 

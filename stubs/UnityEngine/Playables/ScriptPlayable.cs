@@ -11,13 +11,11 @@ namespace UnityEngine.Playables
 
         PlayableNode IPlayable.Node => _node;
 
-        public static ScriptPlayable<T> Null => default;
-
         /// <summary>A new T as the behaviour, with inputCount empty inputs.</summary>
         public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0) =>
             new ScriptPlayable<T>(PlayableNode.Create(graph, inputCount, new T()));
 
-        public T GetBehaviour() => _node != null && !_node.Destroyed ? _node.Behaviour as T : null;
+        public T GetBehaviour() => _node != null ? _node.Behaviour as T : null;
 
         public static implicit operator Playable(ScriptPlayable<T> playable) => new Playable(playable._node);
 
@@ -29,9 +27,5 @@ namespace UnityEngine.Playables
                 throw new InvalidCastException($"Incompatible handle: cannot cast to ScriptPlayable<{typeof(T).Name}>.");
             return new ScriptPlayable<T>(node);
         }
-
-        public bool Equals(ScriptPlayable<T> other) => _node == other._node;
-        public override bool Equals(object obj) => obj is ScriptPlayable<T> other && Equals(other);
-        public override int GetHashCode() => _node?.GetHashCode() ?? 0;
     }
 }

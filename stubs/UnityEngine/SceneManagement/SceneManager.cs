@@ -19,7 +19,6 @@ namespace UnityEngine.SceneManagement
         private static readonly List<(int frame, AsyncOperation operation, Action work)> _requests = new List<(int, AsyncOperation, Action)>();
         private static SceneData _active;
         private static SceneData _dontDestroyOnLoad;
-        private static int _nextHandle;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -95,7 +94,7 @@ namespace UnityEngine.SceneManagement
                     Unload(old);
                 }
             }
-            var scene = new SceneData(sceneName, ++_nextHandle);
+            var scene = new SceneData(sceneName);
             _loaded.Add(scene);
             SceneData previous = _active;
             _active = scene;
@@ -138,7 +137,7 @@ namespace UnityEngine.SceneManagement
                 _active = _loaded.FirstOrDefault();
                 if (_active == null)
                 {
-                    _active = new SceneData("Untitled", ++_nextHandle);
+                    _active = new SceneData("Untitled");
                     _loaded.Add(_active);
                 }
             }
@@ -150,7 +149,7 @@ namespace UnityEngine.SceneManagement
             {
                 return;
             }
-            _dontDestroyOnLoad = _dontDestroyOnLoad ?? new SceneData("DontDestroyOnLoad", -1);
+            _dontDestroyOnLoad = _dontDestroyOnLoad ?? new SceneData("DontDestroyOnLoad");
             root.SceneData.Roots.Remove(root);
             root.SceneData = _dontDestroyOnLoad;
             _dontDestroyOnLoad.Roots.Add(root);
@@ -163,7 +162,7 @@ namespace UnityEngine.SceneManagement
             _requests.Clear();
             sceneLoaded = null;
             _dontDestroyOnLoad = null;
-            _active = new SceneData("Main", ++_nextHandle);
+            _active = new SceneData("Main");
             _loaded.Add(_active);
         }
     }

@@ -77,7 +77,7 @@ namespace UnityEngine.StandIn
             {
                 return typeof(BoxCollider);
             }
-            if (t == typeof(UI.Graphic) || t == typeof(UI.MaskableGraphic))
+            if (t == typeof(UI.Graphic))
             {
                 return typeof(UI.Image);
             }

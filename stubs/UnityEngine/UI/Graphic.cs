@@ -1,10 +1,8 @@
-// Stand-in for Unity's Graphic and MaskableGraphic (UnityEngine.UI): color and raycastTarget, nothing drawn.
-using UnityEngine.EventSystems;
-
+// Stand-in for Unity's Graphic (UnityEngine.UI): color and raycastTarget, nothing drawn.
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
@@ -20,9 +18,5 @@ namespace UnityEngine.UI
             get => m_RaycastTarget;
             set => m_RaycastTarget = value;
         }
-    }
-
-    public abstract class MaskableGraphic : Graphic
-    {
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Image (UnityEngine.UI): sprite, color and fill amount.
 namespace UnityEngine.UI
 {
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;

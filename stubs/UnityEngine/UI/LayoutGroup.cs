@@ -1,10 +1,8 @@
 // Stand-in for Unity's LayoutGroup and GridLayoutGroup (UnityEngine.UI): the layout settings, no layout pass.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public abstract class LayoutGroup : UIBehaviour
+    public abstract class LayoutGroup : MonoBehaviour
     {
         [SerializeField] private RectOffset m_Padding = new RectOffset();
 

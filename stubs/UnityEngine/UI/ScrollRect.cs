@@ -1,14 +1,10 @@
 // Stand-in for Unity's ScrollRect (UnityEngine.UI): content moved by the normalized positions; no dragging of its own.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private bool m_Horizontal = true;
-        [SerializeField] private bool m_Vertical = true;
 
         public RectTransform content
         {
@@ -16,30 +12,11 @@ namespace UnityEngine.UI
             set => m_Content = value;
         }
 
-        public bool horizontal
-        {
-            get => m_Horizontal;
-            set => m_Horizontal = value;
-        }
-
-        public bool vertical
-        {
-            get => m_Vertical;
-            set => m_Vertical = value;
-        }
-
         /// <summary>0 = content's left edge at the view's left, 1 = its right edge at the view's right.</summary>
         public float horizontalNormalizedPosition
         {
             get => Normalized(0);
             set => SetNormalized(0, value);
-        }
-
-        /// <summary>0 = content's bottom at the view's bottom, 1 = its top at the view's top.</summary>
-        public float verticalNormalizedPosition
-        {
-            get => Normalized(1);
-            set => SetNormalized(1, value);
         }
 
         private float Overflow(int axis) =>

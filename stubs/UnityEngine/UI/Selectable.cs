@@ -1,10 +1,8 @@
 // Stand-in for Unity's Selectable (UnityEngine.UI): the interactable flag of buttons and the like.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         [SerializeField] private bool m_Interactable = true;
 

@@ -6,7 +6,6 @@ namespace DalleMex.Libraries.Logging
         Debug,
         Info,
         Warning,
-        Error,
-        None
+        Error
     }
 }
