@@ -12,21 +12,8 @@ namespace Tests
     /// The game model as GameModelContext builds it: a new game, a saved one, and the rules of
     /// running, upgrading and powering up.
     /// </summary>
-    public class ModelTests : EngineTest
+    public class ModelTests : ModelTest
     {
-        private readonly GameModelContext _model;
-
-        private WarehouseModel Warehouse => _model.WarehouseModel;
-        private TrainModel Train => _model.TrainModel;
-
-        /// <summary>
-        /// Built after the engine is reset, so no earlier test's save is loaded.
-        /// </summary>
-        public ModelTests()
-        {
-            _model = new GameModelContext();
-        }
-
         [Fact]
         public void FirstStartMakesTheNewTrainAndWarehouse()
         {
@@ -49,8 +36,8 @@ namespace Tests
             Warehouse.ActivateBoost(BoostType.CargoCrew);
             var boost = Warehouse.GetBoostData(BoostType.CargoCrew);
             var wagon = Warehouse.BuyPack(0);
-            _model.ShopModel.UpdateSpecialOffer(new DateTime(2026, 12, 16, 12, 0, 0));
-            _model.SaveModel();
+            Model.ShopModel.UpdateSpecialOffer(new DateTime(2026, 12, 16, 12, 0, 0));
+            Model.SaveModel();
 
             var loaded = new GameModelContext();
 
@@ -187,7 +174,7 @@ namespace Tests
         {
             Train.Upgrade(StatType.CargoBonus);
             Warehouse.WarehouseData.CurrentDistance = Train.NextLevelDistance;
-            var next = _model.Definitions.GetMainDefinition(2);
+            var next = Model.Definitions.GetMainDefinition(2);
 
             Train.LevelUp();
 

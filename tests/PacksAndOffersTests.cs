@@ -11,21 +11,8 @@ namespace Tests
     /// <summary>
     /// Packs, equipment, boosts and the daily special offers, on the model as GameModelContext builds it.
     /// </summary>
-    public class PacksAndOffersTests : EngineTest
+    public class PacksAndOffersTests : ModelTest
     {
-        private readonly GameModelContext _model;
-
-        private WarehouseModel Warehouse => _model.WarehouseModel;
-        private TrainModel Train => _model.TrainModel;
-
-        /// <summary>
-        /// Built after the engine is reset, so no earlier test's save is loaded.
-        /// </summary>
-        public PacksAndOffersTests()
-        {
-            _model = new GameModelContext();
-        }
-
         [Fact]
         public void BuyPackPaysAndAddsTheGeneratedItem()
         {
@@ -111,11 +98,11 @@ namespace Tests
         [Fact]
         public void GemPacksAddTheirGemsAndTheVideoOneWaits()
         {
-            Warehouse.AddGemPack(_model.Definitions.GetGemShopDefinition(2));
+            Warehouse.AddGemPack(Model.Definitions.GetGemShopDefinition(2));
             Assert.Equal(400, Warehouse.GetCargoAmount(CargoType.Gem));
             Assert.True(Warehouse.WarehouseData.NextVideoRewardTime < DateTime.UtcNow);
 
-            Warehouse.AddGemPack(_model.Definitions.GetGemShopDefinition(0));
+            Warehouse.AddGemPack(Model.Definitions.GetGemShopDefinition(0));
 
             Assert.Equal(410, Warehouse.GetCargoAmount(CargoType.Gem));
             Assert.InRange(Warehouse.WarehouseData.NextVideoRewardTime - DateTime.UtcNow, TimeSpan.FromMinutes(89), TimeSpan.FromMinutes(90));
@@ -149,11 +136,11 @@ namespace Tests
         {
             var now = new DateTime(2026, 12, day, 9, 0, 0);
 
-            _model.ShopModel.UpdateSpecialOffer(now);
+            Model.ShopModel.UpdateSpecialOffer(now);
 
-            var offer = _model.ShopModel.ShopData.SpecialOffer;
+            var offer = Model.ShopModel.ShopData.SpecialOffer;
             Assert.Equal(type, offer.Type);
-            Assert.True(_model.ShopModel.IsSpecialOfferAvailable(now));
+            Assert.True(Model.ShopModel.IsSpecialOfferAvailable(now));
             Assert.Equal(type == SpecialOfferDefinition.SpecialOfferType.Locomotive, offer.Locomotive?.LocoDef != null);
             Assert.Equal(type == SpecialOfferDefinition.SpecialOfferType.Wagons ? 3 : 0, offer.Wagons.Count(x => x.WagonDef != null && x.Stats.Count == 3));
         }
@@ -161,7 +148,7 @@ namespace Tests
         [Fact]
         public void TheOfferWaitsForItsHourLastsTheDayAndIsReplacedTheNextDay()
         {
-            var shop = _model.ShopModel;
+            var shop = Model.ShopModel;
             // Friday's locomotive comes at 6 and lasts 18 hours.
             shop.UpdateSpecialOffer(new DateTime(2026, 12, 18, 5, 0, 0));
             Assert.Null(shop.ShopData.SpecialOffer);
@@ -183,9 +170,9 @@ namespace Tests
         [Fact]
         public void ASavedLocomotiveOfferKeepsItsDefinition()
         {
-            _model.ShopModel.UpdateSpecialOffer(new DateTime(2026, 12, 15, 9, 0, 0));
-            var locomotive = _model.ShopModel.ShopData.SpecialOffer.Locomotive;
-            _model.SaveModel();
+            Model.ShopModel.UpdateSpecialOffer(new DateTime(2026, 12, 15, 9, 0, 0));
+            var locomotive = Model.ShopModel.ShopData.SpecialOffer.Locomotive;
+            Model.SaveModel();
 
             var loaded = new GameModelContext().ShopModel.ShopData.SpecialOffer.Locomotive;
 
