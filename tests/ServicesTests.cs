@@ -13,7 +13,6 @@ using Game.Presentation.Managers;
 using Game.Presentation.UI.Popups.ShopPopup;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using TMPro;
 using Tests.Support;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -42,7 +41,7 @@ namespace Tests
 
             Click("OfferElements[2]/BuyButton");
 
-            Assert.Equal("Purchase failed.", Notification());
+            Assert.Equal("Purchase failed.", Notification);
             Assert.Equal(gems, Model.WarehouseModel.GetCargoAmount(CargoType.Gem));
             Assert.Null(Context.PopupManager.Get<RewardReceivedPopupBehaviour>());
         }
@@ -63,7 +62,7 @@ namespace Tests
             Assert.Equal(popup, Context.PopupManager.GetVisibleInstances().Single().GetType().Name);
             Click("BuyButton");
 
-            Assert.Equal("Purchase failed.", Notification());
+            Assert.Equal("Purchase failed.", Notification);
             Assert.Single(Context.PopupManager.GetVisibleInstances());
         }
 
@@ -232,11 +231,6 @@ namespace Tests
                 Engine.ResourcesPath = null;
                 Directory.Delete(folder, true);
             }
-        }
-
-        private static string Notification()
-        {
-            return GameObject.Find("FloatingNotification").GetComponent<TMP_Text>().text;
         }
 
         /// <summary>

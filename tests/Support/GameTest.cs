@@ -4,6 +4,8 @@ using DalleMex.Common;
 using Game.Model;
 using Game.Presentation;
 using StandInPlayer;
+using TMPro;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -75,6 +77,11 @@ namespace Tests.Support
         {
             Scenes.Boot(() => Engine.Frame(FrameTime));
         }
+
+        /// <summary>
+        /// The floating notice shown now, if any.
+        /// </summary>
+        protected static string Notification => GameObject.Find("FloatingNotification")?.GetComponent<TMP_Text>().text;
 
         /// <summary>
         /// Presses a button as the Player's click does, then lets a frame pass.

@@ -3,7 +3,6 @@ using System.Linq;
 using Game.Behaviour.UI;
 using Game.Model;
 using Game.Model.Player;
-using TMPro;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -22,8 +21,6 @@ namespace Tests.Support
         protected static TrainModel Train => Model.TrainModel;
 
         protected static string Screen => StandInPlayer.Screen.Show();
-
-        protected static string Notification => GameObject.Find("FloatingNotification")?.GetComponent<TMP_Text>().text;
 
         protected static Component TopPopup => Context.PopupManager.GetVisibleInstances().LastOrDefault();
 
