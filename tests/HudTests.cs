@@ -120,6 +120,24 @@ namespace Tests
             Assert.Contains("MaterialsPanel/MaterialGem/ValueText: \"150\"", Screen);
         }
 
+        [Fact]
+        public void LevelUpIsNotOfferedAtTheLastLevelWhateverTheDistance()
+        {
+            StartAtTheHud();
+            StopTheRun();
+            while (Train.Level < 10)
+            {
+                Train.LevelUp();
+            }
+
+            Warehouse.WarehouseData.CurrentDistance = 500.5;
+            Refresh(13);
+
+            Assert.Contains("LevelUpButton: [button, disabled]", Screen);
+            Assert.False(StandInPlayer.Screen.Click("LevelUpButton"));
+            Assert.Equal(10, Train.Level);
+        }
+
         [Theory]
         [InlineData("DistanceTooltipButton", "Distance")]
         [InlineData("DurabilityTooltipButton", "Durability")]

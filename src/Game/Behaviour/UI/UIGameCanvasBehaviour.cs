@@ -253,8 +253,10 @@ namespace Game.Behaviour.UI
         {
             // This condition matches the PowerUpNotify check, so the mark and the level-up button
             // switch together. Keep both comparisons in step.
+            // As in the train popup, the last level can't be raised, whatever the distance.
             LevelUpButton.interactable = Context.GameModel.WarehouseModel.CurrentDistance >=
-                                         Context.GameModel.TrainModel.NextLevelDistance;
+                                         Context.GameModel.TrainModel.NextLevelDistance &&
+                                         !Context.GameModel.TrainModel.IsMaxUpgradeLevel(StatType.Power);
             // Repair is offered only once durability has dropped to 90% of the train's durability
             // or below. With Durability 200 the threshold is 180, so 181 keeps the button
             // disabled.
