@@ -90,21 +90,33 @@ namespace Tests
             StartGame();
             var music = Context.MusicManager;
             var behaviour = Object.FindObjectOfType<MusicManagerBehaviour>();
-            behaviour.Playlist.SoundList = new List<string> { "UI_open", "UI_opened", "UI_close" };
-            Frames(1);
             var source = behaviour.GetComponents<AudioSource>().Single(x => x.clip != null);
             Assert.True(music.Enabled);
-            Assert.Equal("UI_open", source.clip.name);
-            Assert.True(source.isPlaying);
+            // Each sound plays for its length (3 s), then the next, then the first again.
+            var turns = new List<(string Sound, int Frames)>();
+            for (var i = 0; i < 200; i++)
+            {
+                if (turns.Count == 0 || turns[^1].Sound != source.clip.name)
+                {
+                    turns.Add((source.clip.name, 0));
+                }
+
+                turns[^1] = (turns[^1].Sound, turns[^1].Frames + 1);
+                Frames(1);
+            }
+
+            Assert.Equal(new[] { "Music_1", "Music_2", "Music_1" }, turns.Select(x => x.Sound));
+            Assert.InRange(turns[1].Frames, 89, 91);
 
             music.Enabled = false;
             Assert.False(behaviour.enabled);
             Assert.False(source.isPlaying);
 
-            // The next sound has no clip and is skipped.
+            // Switched on, it goes on with the next sound; one without a clip is skipped.
+            behaviour.Playlist.SoundList = new List<string> { "Music_1", "UI_opened", "Music_2" };
             music.Enabled = true;
             Frames(2);
-            Assert.Equal("UI_close", source.clip.name);
+            Assert.Equal("Music_2", source.clip.name);
             Assert.True(source.isPlaying);
 
             music.SetVideoRewardMute(true);

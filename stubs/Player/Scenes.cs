@@ -1,5 +1,6 @@
 // Stand-in for the Unity player's scenes: the boot scene and the content of the scenes the game loads.
 using System;
+using Definitions.Game;
 using Game.Behaviour;
 using Game.Behaviour.UI;
 using Game.Presentation.World;
@@ -57,7 +58,7 @@ namespace StandInPlayer
             managers.name = "Managers";
             // GetComponent on a placeholder adds the missing behaviour as a blank one.
             managers.GetComponent<SoundManagerBehaviour>();
-            managers.GetComponent<MusicManagerBehaviour>();
+            managers.GetComponent<MusicManagerBehaviour>().Playlist = Resources.Load<MusicPlaylistDefinition>("Configs/MusicPlaylistDefinition");
             managers.GetComponent<InputManagerBehaviour>();
 
             var debugConsole = new GameObject("DebugConsole");

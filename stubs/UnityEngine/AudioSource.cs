@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioSource (UnityEngine): keeps clip, loop and whether it plays; no sound.
+// Stand-in for Unity's AudioSource (UnityEngine): keeps clip, loop and whether it plays, for a clip's length unless it loops; no sound.
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -9,6 +9,7 @@ namespace UnityEngine
         [SerializeField] private bool m_Loop;
         [SerializeField] private AudioMixerGroup m_Output;
         private bool _playing;
+        private float _startedAt;
 
         public AudioClip clip
         {
@@ -28,10 +29,14 @@ namespace UnityEngine
             set => m_Output = value;
         }
 
-        /// <summary>Playing lasts until Stop (a looping or a one-shot clip alike, since nothing is heard).</summary>
-        public bool isPlaying => _playing && isActiveAndEnabled;
+        /// <summary>A clip that does not loop plays for its length by the engine's time; a looping clip or a one-shot lasts until Stop.</summary>
+        public bool isPlaying => _playing && isActiveAndEnabled && (m_Loop || m_Clip == null || Time.time - _startedAt < m_Clip.length);
 
-        public void Play() => _playing = m_Clip != null;
+        public void Play()
+        {
+            _playing = m_Clip != null;
+            _startedAt = Time.time;
+        }
 
         public void Stop() => _playing = false;
 

@@ -97,7 +97,7 @@ namespace UnityEngine
             }
             if (type == typeof(AudioClip))
             {
-                return new AudioClip { name = name };
+                return new AudioClip(File.ReadAllBytes(any)) { name = name };
             }
             if (type == typeof(Sprite))
             {
