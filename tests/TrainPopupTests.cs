@@ -78,26 +78,52 @@ namespace Tests
         }
 
         [Fact]
-        public void HoldingRepeatsAnUpgradeAndAShortageSaysNotEnoughResources()
+        public void HoldingRepeatsAnUpgradeAtEachLevelsPriceAndAShortageSaysNotEnoughResources()
         {
             StartAtTheHud();
+            StopTheRun();
             var popup = OpenStats();
-            var hold = popup.UpgradeDurabilityButton.GetComponent<LongPressButtonBehaviour>();
-
-            hold.IsDown = true;
-            Frames(20);
-            hold.IsDown = false;
-            Frames(20);
-
-            Assert.Equal("2/10", popup.DurabilityLevel.text);
-            for (var i = 0; i < 5; i++)
+            var materials = Warehouse.WarehouseData.CargoAmounts;
+            SetMaterials(5000);
+            void SetMaterials(double amount)
             {
-                Warehouse.WarehouseData.CargoAmounts[i] = 50;
+                for (var i = 0; i < 5; i++)
+                {
+                    materials[i] = amount;
+                }
             }
 
-            Click("UpgradeDurabilityButton");
+            var spent = new double[5];
+            var price = Train.GetUpgradePrice(StatType.Speed);
+            void Pay()
+            {
+                price.ForEach(x => spent[(int)x.Id] += x.Amount);
+                price = Train.GetUpgradePrice(StatType.Speed);
+            }
+
+            // Held 2 s: an upgrade each 0.3 s, then the press that the release makes.
+            Assert.True(StandInPlayer.Screen.Hold("UpgradeSpeedButton", () =>
+            {
+                for (var i = 0; i < 60; i++)
+                {
+                    var level = popup.SpeedLevel.text;
+                    Frames(1);
+                    if (popup.SpeedLevel.text != level)
+                    {
+                        Pay();
+                    }
+                }
+            }));
+            Pay();
+
+            Assert.Equal("7/10", popup.SpeedLevel.text);
+            Assert.Equal(spent.Select(x => 5000 - x), materials.Take(5));
+
+            SetMaterials(50);
+            StandInPlayer.Screen.Hold("UpgradeSpeedButton", () => Frames(30));
             Assert.Equal("Not enough resources.", Notification);
-            Assert.Equal(2, Train.TrainData.GetUpgradeData(StatType.Durability).UpgradeLevel);
+            Assert.Equal("7/10", popup.SpeedLevel.text);
+            Assert.All(materials.Take(5), x => Assert.Equal(50, x));
         }
 
         [Theory]

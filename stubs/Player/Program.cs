@@ -66,14 +66,16 @@ namespace StandInPlayer
             switch (words[0])
             {
                 case "wait":
-                    var until = _clock.Elapsed.TotalSeconds + Number(words[1]);
-                    while (_clock.Elapsed.TotalSeconds < until)
-                    {
-                        NextFrame();
-                    }
+                    Wait(Number(words[1]));
                     break;
                 case "click":
                     if (!Screen.Click(words[1]))
+                    {
+                        Console.WriteLine($"No button to press at {words[1]}");
+                    }
+                    break;
+                case "hold":
+                    if (!Screen.Hold(words[1], () => Wait(Number(words[2]))))
                     {
                         Console.WriteLine($"No button to press at {words[1]}");
                     }
@@ -111,6 +113,15 @@ namespace StandInPlayer
             }
 
             return true;
+        }
+
+        private static void Wait(float seconds)
+        {
+            var until = _clock.Elapsed.TotalSeconds + seconds;
+            while (_clock.Elapsed.TotalSeconds < until)
+            {
+                NextFrame();
+            }
         }
 
         private static float Number(string text)

@@ -1,4 +1,5 @@
 // Stand-in for the Unity player's renderer and touch screen: prints what would be drawn and presses buttons by path.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -8,8 +9,10 @@ using Game.Presentation;
 using Game.Presentation.UI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace StandInPlayer
 {
@@ -37,6 +40,50 @@ namespace StandInPlayer
         /// </summary>
         public static bool Click(string path)
         {
+            var button = Find(path);
+            if (button == null)
+            {
+                return false;
+            }
+
+            Send(button.onClick.Invoke);
+            return true;
+        }
+
+        /// <summary>
+        /// Holds the button that Click would press: pointer down to the handlers on its object, the
+        /// held frames, pointer up, then the press that a release over the button makes.
+        /// </summary>
+        public static bool Hold(string path, Action held)
+        {
+            var button = Find(path);
+            if (button == null)
+            {
+                return false;
+            }
+
+            var pointer = new PointerEventData(EventSystem.current);
+            foreach (var handler in button.GetComponents<IPointerDownHandler>())
+            {
+                Send(() => handler.OnPointerDown(pointer));
+            }
+
+            held();
+            foreach (var handler in button.GetComponents<IPointerUpHandler>())
+            {
+                Send(() => handler.OnPointerUp(pointer));
+            }
+
+            if (button.gameObject.activeInHierarchy && button.interactable)
+            {
+                Send(button.onClick.Invoke);
+            }
+
+            return true;
+        }
+
+        private static Button Find(string path)
+        {
             var wanted = path.Split('/');
             foreach (var root in Layers().Concat(Engine.RootObjects))
             {
@@ -50,13 +97,27 @@ namespace StandInPlayer
                     var names = PathOf(button.transform);
                     if (names.Count >= wanted.Length && names.Skip(names.Count - wanted.Length).SequenceEqual(wanted))
                     {
-                        button.onClick.Invoke();
-                        return true;
+                        return button;
                     }
                 }
             }
 
-            return false;
+            return null;
+        }
+
+        /// <summary>
+        /// As Unity's event system does, an exception in a handler is logged and the game plays on.
+        /// </summary>
+        private static void Send(Action handler)
+        {
+            try
+            {
+                handler();
+            }
+            catch (Exception exception)
+            {
+                Debug.LogException(exception);
+            }
         }
 
         public static string Show()

@@ -3,10 +3,12 @@ namespace UnityEngine.EventSystems
 {
     public interface IPointerDownHandler
     {
+        void OnPointerDown(PointerEventData eventData);
     }
 
     public interface IPointerUpHandler
     {
+        void OnPointerUp(PointerEventData eventData);
     }
 
     public interface IBeginDragHandler
