@@ -33,6 +33,12 @@ namespace Tests
         private static List<WagonInfoPanelBehaviour> Wagons(WarehousePopupBehaviour popup) =>
             popup.WagonListParent.GetComponentsInChildren<WagonInfoPanelBehaviour>().Where(x => x.gameObject.activeSelf).ToList();
 
+        private static void AssertEquipShown(string panel, bool shown)
+        {
+            Assert.Equal(shown, Screen.Contains(panel + "/EquipButton: [button]"));
+            Assert.Equal(shown, Screen.Contains(panel + "/TrashButon: [button]"));
+        }
+
         [Fact]
         public void TabsPerSlotEquipALocomotiveAndAWagonIntoTheEmptySlot()
         {
@@ -40,6 +46,9 @@ namespace Tests
             var popup = Open();
             Assert.Equal(new[] { "6/6", "5/6", "4/6", "3/6", "2/6", "1/6", "" }, Tabs(popup).Select(x => x.TabText.text));
             Assert.Contains("EquippedLocomotive/VehicleNameText: \"Locomotive 14\"", Screen);
+            // Equip and trash show on the unequipped items alone.
+            AssertEquipShown("EquippedLocomotive", false);
+            AssertEquipShown("LocomotiveInfoPanelPrefab(Clone)", true);
             var locomotive = Warehouse.Locomotives[0];
 
             Click("LocomotiveInfoPanelPrefab(Clone)/EquipButton");
@@ -48,6 +57,8 @@ namespace Tests
             Assert.Contains("EquippedLocomotive/VehicleNameText: \"" + locomotive.LocoDef.Name, Screen);
             Click("LeftButton");
             Assert.Equal("1/6", Selected(popup));
+            AssertEquipShown("EquippedWagon", false);
+            Assert.DoesNotContain("LocomotiveInfoPanelPrefab", Screen);
             for (var i = 0; i < 5; i++)
             {
                 Click("LeftButton");
@@ -56,6 +67,8 @@ namespace Tests
             Assert.Equal("6/6", Selected(popup));
             Assert.False(popup.LeftButton.gameObject.activeSelf);
             Assert.Equal("Empty", popup.EquippedWagon.EquippedStateMachine.CurrentState);
+            AssertEquipShown("EquippedWagon", false);
+            AssertEquipShown("WagonInfoPanelPrefab(Clone)", true);
             var wagon = Warehouse.Wagons[0];
 
             Click("WagonInfoPanelPrefab(Clone)/EquipButton");

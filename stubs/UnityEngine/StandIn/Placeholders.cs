@@ -260,7 +260,17 @@ namespace UnityEngine.StandIn
                     }
                     return current;
                 }
-                return token.Type == JTokenType.String ? Resources.Load((string)token, t) : current;
+                if (token.Type != JTokenType.String)
+                {
+                    return current;
+                }
+                string path = (string)token;
+                if (!path.StartsWith("./"))
+                {
+                    return Resources.Load(path, t);
+                }
+                RemoveBlank(current, owner);
+                return FindInView(owner, path.Substring(2), t);
             }
             Type element = SerializedFields.ElementType(t);
             if (element != null && token is JArray array)
@@ -289,6 +299,22 @@ namespace UnityEngine.StandIn
                 return current;
             }
             return token.ToObject(t);
+        }
+
+        /// <summary>"./Name": the object Name among the children of the owner or of its nearest parent that has one.</summary>
+        private static Object FindInView(GameObject owner, string name, Type t)
+        {
+            for (Transform scope = owner.transform; scope != null; scope = scope.parent)
+            {
+                foreach (Transform child in scope)
+                {
+                    if (child.name == name)
+                    {
+                        return t == typeof(GameObject) ? child.gameObject : child.gameObject.GetComponent(t);
+                    }
+                }
+            }
+            return null;
         }
 
         /// <summary>Drops a blank child that a shorter JSON array no longer refers to.</summary>
