@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Game.Behaviour.UI.Popups.TrainPopup;
-using Game.Model;
 using Tests.Support;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Utils;
 using Xunit;
@@ -13,36 +10,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The small engine-level helpers of src/: widgets, layout, the hold-to-repeat button, frame throttles and strings.
+    /// The small engine-level helpers of src/: widgets, layout, frame throttles and strings.
     /// </summary>
     public class EngineJobWidgetTests : GameTest
     {
-        [Fact]
-        public void HoldingAnUpgradeButtonRepeatsTheUpgradeUntilReleased()
-        {
-            StartGame();
-            Click("CloseButton");
-            for (var i = 0; i < 5; i++)
-            {
-                Model.WarehouseModel.WarehouseData.CargoAmounts[i] = 1000000;
-            }
-
-            Click("TrainStatsButton");
-            var popup = Context.PopupManager.Get<TrainPopupBehaviour>();
-            var hold = popup.UpgradeSpeedButton.GetComponent<LongPressButtonBehaviour>();
-            Frames(2);
-            var level = SpeedUpgradeLevel();
-
-            // Each 0.3 s held is one more upgrade: three in 35 frames.
-            hold.OnPointerDown(new PointerEventData(EventSystem.current));
-            Frames(35);
-            Assert.Equal(level + 3, SpeedUpgradeLevel());
-
-            hold.OnPointerUp(new PointerEventData(EventSystem.current));
-            Frames(30);
-            Assert.Equal(level + 3, SpeedUpgradeLevel());
-        }
-
         [Fact]
         public void WidthByTextFollowsItsTextEachFrame()
         {
@@ -185,7 +156,5 @@ namespace Tests
         {
             Assert.Equal(expected, text.AsNullIfEmpty());
         }
-
-        private static int SpeedUpgradeLevel() => Model.TrainModel.TrainData.GetUpgradeData(StatType.Speed).UpgradeLevel;
     }
 }

@@ -84,7 +84,6 @@ namespace Tests
             StopTheRun();
             var popup = OpenStats();
             var materials = Warehouse.WarehouseData.CargoAmounts;
-            SetMaterials(5000);
             void SetMaterials(double amount)
             {
                 for (var i = 0; i < 5; i++)
@@ -93,6 +92,7 @@ namespace Tests
                 }
             }
 
+            SetMaterials(5000);
             var spent = new double[5];
             var price = Train.GetUpgradePrice(StatType.Speed);
             void Pay()
@@ -118,6 +118,9 @@ namespace Tests
 
             Assert.Equal("7/10", popup.SpeedLevel.text);
             Assert.Equal(spent.Select(x => 5000 - x), materials.Take(5));
+            // Released, it repeats no more.
+            Frames(30);
+            Assert.Equal("7/10", popup.SpeedLevel.text);
 
             SetMaterials(50);
             StandInPlayer.Screen.Hold("UpgradeSpeedButton", () => Frames(30));
