@@ -32,6 +32,18 @@ namespace Tests
             Assert.InRange(locomotive.GetStatValue(StatType.Power), locomotive.LocoDef.PowerRangeMin, locomotive.LocoDef.PowerRangeMax);
         }
 
+        [Fact]
+        public void AGoldenCrateNeverRollsTheRaritiesItsChancesPutAtZero()
+        {
+            Warehouse.WarehouseData.CargoAmounts[(int)CargoType.Gem] = 1000000;
+            UnityEngine.Random.InitState(7);
+
+            var rarities = Enumerable.Range(0, 500).Select(_ => Warehouse.BuyPack(1).Rarity).ToList();
+
+            Assert.DoesNotContain(RarityType.Common, rarities);
+            Assert.DoesNotContain(RarityType.Rare, rarities);
+        }
+
         [Theory]
         [InlineData(0)]
         [InlineData(1)]

@@ -266,9 +266,8 @@ namespace Game.Model
 		private int GetRandomValue(List<int> values)
 		{ 
 			var sum = values.Sum();
-			// The inclusive upper bound adds one extra outcome, so target 0 and the sum itself
-			// both map into the first and last buckets.
-			var targetValue = UnityEngine.Random.Range(0, sum+1);
+			// The target runs from 1 to the sum, so each bucket comes at its weight out of the sum.
+			var targetValue = UnityEngine.Random.Range(1, sum+1);
 			
 			int i = 0;
 			for (var amount = values[i]; i + 1 < values.Count && targetValue > amount; amount += values[i + 1], i++)
