@@ -20,8 +20,16 @@ namespace Tests
             Assert.DoesNotContain("SoundOn", Screen);
 
             Click("SoundOff");
+            // A press shows the other button of its pair at once.
+            Assert.Contains("SoundOn: [button]", Screen);
+            Assert.DoesNotContain("SoundOff", Screen);
+            Click("SoundOn");
+            Assert.True(Context.SoundManager.Enabled);
+            Click("SoundOff");
             Click("MusicOff");
             Click("GemConfirmationOff");
+            Assert.Contains("MusicOn: [button]", Screen);
+            Assert.Contains("GemConfirmationOn: [button]", Screen);
 
             Assert.False(Context.SoundManager.Enabled);
             Assert.False(Context.MusicManager.Enabled);

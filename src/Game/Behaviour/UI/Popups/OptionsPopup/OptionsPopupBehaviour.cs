@@ -31,7 +31,7 @@ namespace Game.Behaviour.UI.Popups.OptionsPopup
             Debug.Log(Context.GameModel.WarehouseModel.WarehouseData.ConfirmGemPayments);
             
             // Each toggle shows the button that switches to the opposite state. A click changes
-            // the value but does not swap which button is visible.
+            // the value and swaps which button is visible.
             SetupToggle
             (
                 SoundOn, SoundOff, Context.SoundManager.Enabled,
@@ -77,6 +77,7 @@ namespace Game.Behaviour.UI.Popups.OptionsPopup
 
         private void SetupToggle(Button on, Button off, bool initialState, Action<bool> onChange)
         {
+            onChange += (value) => { on.gameObject.SetActive(!value); off.gameObject.SetActive(value); };
             on.gameObject.SetActive(!initialState);
             off.gameObject.SetActive(initialState);
             on.SetOnClickListener(() => onChange.Invoke(true));
