@@ -68,12 +68,17 @@ namespace Tests
             Assert.False(popup.LeftButton.gameObject.activeSelf);
             Assert.Equal("Empty", popup.EquippedWagon.EquippedStateMachine.CurrentState);
             AssertEquipShown("EquippedWagon", false);
+            // The empty slot shows no wagon of the tab before, only the train's totals.
+            Assert.DoesNotContain("EquippedWagon/VehicleNameText", Screen);
+            Assert.DoesNotContain("EquippedWagon/Stats[0]", Screen);
+            Assert.Contains("EquippedWagon/MaterialWood/ValueText", Screen);
             AssertEquipShown("WagonInfoPanelPrefab(Clone)", true);
             var wagon = Warehouse.Wagons[0];
 
             Click("WagonInfoPanelPrefab(Clone)/EquipButton");
 
             Assert.Same(wagon, Train.Wagons[5]);
+            Assert.Contains("EquippedWagon/VehicleNameText: \"" + wagon.WagonDef.Name, Screen);
             Assert.Equal("6/6", Selected(popup));
         }
 
