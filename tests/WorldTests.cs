@@ -93,7 +93,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheTrainShowsItsLocomotiveAndWagonsAndRespawnRebuildsThem()
+        public void TheTrainShowsItsLocomotiveAndWagonsAndWhatTheWarehouseEquipsOnceTheWorldShowsAgain()
         {
             StartWorld();
             var train = _world.Train;
@@ -105,10 +105,24 @@ namespace Tests
             Assert.Equal(new[] { 0f, -10f, -20f }, cars.Take(3).Select(x => x.localPosition.z));
 
             var old = cars.First();
-            trainModel.SetLocomotive(Model.WarehouseModel.BuyPack(3));
-            trainModel.SwapWagon(0, Model.WarehouseModel.BuyPack(0));
-            train.Respawn();
-            Frames(1);
+            Click("WarehouseButton");
+            Frames(10);
+            while (StandInPlayer.Screen.Click("RightButton"))
+            {
+            }
+
+            var locomotive = Model.WarehouseModel.Locomotives[0];
+            Click("LocomotiveInfoPanelPrefab(Clone)/EquipButton");
+            // The last wagon tab is the empty slot.
+            while (StandInPlayer.Screen.Click("LeftButton"))
+            {
+            }
+
+            Click("WagonInfoPanelPrefab(Clone)/EquipButton");
+            Click("CloseButton");
+
+            Assert.Same(locomotive, trainModel.Locomotive);
+            Assert.Equal(6, trainModel.Wagons.Count);
 
             Assert.False(old);
             Assert.Equal(Shown(), cars.Select(x => x.name));

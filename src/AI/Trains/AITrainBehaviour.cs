@@ -19,7 +19,10 @@ namespace AI.Trains
         private float _maxSpeed;
         private float _speed;
 
-        private void Start()
+        /// <summary>
+        /// Rebuilds the cars each time the world shows again, so the train shows what is equipped.
+        /// </summary>
+        private void OnEnable()
         {
             Respawn();
         }
