@@ -12,20 +12,6 @@ namespace Tests
     /// </summary>
     public class WarehouseTests : UiTest
     {
-        private static WarehousePopupBehaviour Open()
-        {
-            Click("WarehouseButton");
-            // The popup selects its last tab after 0.3 s; go to the locomotive's.
-            Frames(10);
-            var popup = Popup<WarehousePopupBehaviour>();
-            while (popup.RightButton.gameObject.activeSelf)
-            {
-                Click("RightButton");
-            }
-
-            return popup;
-        }
-
         private static WarehouseTabBehaviour[] Tabs(WarehousePopupBehaviour popup) => popup.TabsParent.GetComponentsInChildren<WarehouseTabBehaviour>();
 
         private static string Selected(WarehousePopupBehaviour popup) => Tabs(popup).Single(x => x.TabImage.sprite == x.ActiveTabSprite).TabText.text;
@@ -43,7 +29,7 @@ namespace Tests
         public void TabsPerSlotEquipALocomotiveAndAWagonIntoTheEmptySlot()
         {
             StartAtTheHud();
-            var popup = Open();
+            var popup = OpenWarehouse();
             Assert.Equal(new[] { "6/6", "5/6", "4/6", "3/6", "2/6", "1/6", "" }, Tabs(popup).Select(x => x.TabText.text));
             Assert.Contains("EquippedLocomotive/VehicleNameText: \"Locomotive 14\"", Screen);
             // Equip and trash show on the unequipped items alone.
@@ -86,7 +72,7 @@ namespace Tests
         public void TrashTakesADoubleTap()
         {
             StartAtTheHud();
-            var popup = Open();
+            var popup = OpenWarehouse();
             var locomotive = Warehouse.Locomotives[0];
 
             Click("LocomotiveInfoPanelPrefab(Clone)/TrashButon");
@@ -104,7 +90,7 @@ namespace Tests
         {
             StartAtTheHud();
             var steel = Warehouse.Wagons.Single(x => x.GetStatValue(StatType.CargoSteel) > 0).WagonDef.Name;
-            var popup = Open();
+            var popup = OpenWarehouse();
             Click("LeftButton");
             Assert.Equal(2, Wagons(popup).Count);
 
@@ -126,7 +112,7 @@ namespace Tests
             better.WagonDef = worse.WagonDef = Model.Definitions.GetWagonAssetDefinition(44);
             Warehouse.AddWagon(better);
             Warehouse.AddWagon(worse);
-            var popup = Open();
+            var popup = OpenWarehouse();
             Click("LeftButton");
             Assert.Contains("LocomotiveIncomeInfoPanel/MaterialWood/ValueText: \"60/min\"", Screen);
 

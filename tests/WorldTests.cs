@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>The game scene's turning world: its speed, the train on it, the scenery strip and the variations.</summary>
-    public class WorldTests : GameTest
+    public class WorldTests : UiTest
     {
         private LocalWorldBehaviour _world;
 
@@ -105,12 +105,7 @@ namespace Tests
             Assert.Equal(new[] { 0f, -10f, -20f }, cars.Take(3).Select(x => x.localPosition.z));
 
             var old = cars.First();
-            Click("WarehouseButton");
-            Frames(10);
-            while (StandInPlayer.Screen.Click("RightButton"))
-            {
-            }
-
+            OpenWarehouse();
             var locomotive = Model.WarehouseModel.Locomotives[0];
             Click("LocomotiveInfoPanelPrefab(Clone)/EquipButton");
             // The last wagon tab is the empty slot.

@@ -3,6 +3,7 @@ using System.Linq;
 using Game.Behaviour.UI;
 using Game.Model;
 using Game.Model.Player;
+using Game.Presentation.UI.Popups.WarehousePopup;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -56,6 +57,23 @@ namespace Tests.Support
         {
             Assert.Equal(shown, Hud.World.activeSelf);
             Assert.Equal(!shown, Hud.DummyCamera.activeSelf);
+        }
+
+        /// <summary>
+        /// Opens the warehouse from the HUD at the locomotive's tab.
+        /// </summary>
+        protected static WarehousePopupBehaviour OpenWarehouse()
+        {
+            Click("WarehouseButton");
+            // The popup selects its last tab after 0.3 s; go to the locomotive's.
+            Frames(10);
+            var popup = Popup<WarehousePopupBehaviour>();
+            while (popup.RightButton.gameObject.activeSelf)
+            {
+                Click("RightButton");
+            }
+
+            return popup;
         }
 
         /// <summary>
