@@ -52,11 +52,7 @@ public abstract class CameraController
     {
         var cameraComponent = _camera.GetComponent<Camera>();
         var cameraRay = cameraComponent.ScreenPointToRay(screenPosPixels);
-        // The ray is moved into the camera's local space, so the intersection with the reference
-        // plane is measured relative to the camera.
-        cameraRay.origin = cameraComponent.transform.worldToLocalMatrix.MultiplyPoint(cameraRay.origin);
-        cameraRay.direction = cameraComponent.transform.worldToLocalMatrix.MultiplyVector(cameraRay.direction);
-
+        // The ray stays in world space, where the reference plane lies.
         return GetPlaneIntersectionPoint(cameraRay);
     }
 

@@ -46,9 +46,9 @@ public class CameraControllerColliderConstraintSolver: CameraController
             // +20.
             float zoomDistanceSolveDelta = -solution / deltaDelta;
 
-            // Only positive corrections are applied. A flat or inverted slope gives zero, infinity
-            // or a negative value, and none of these is used unless it is positive.
-            if (zoomDistanceSolveDelta > 0)
+            // Only finite positive corrections are applied. A flat slope gives infinity and an
+            // inverted one a negative value, and neither is used.
+            if (zoomDistanceSolveDelta > 0 && !float.IsInfinity(zoomDistanceSolveDelta))
             {
                 _cameraModel.ZoomDistance += zoomDistanceSolveDelta;
             }

@@ -40,8 +40,8 @@ public class CameraCustomTransform
             _weight = 1f;
             _storedPosition = _camera.transform.position;
             _storedRotation = _camera.transform.rotation;
-            _customTransform = null;
         }
+        _customTransform = null;
     }
 
     public void LateUpdate()

@@ -203,6 +203,13 @@ namespace Tests
             Assert.Equal(Vector3.Lerp(own, custom.position, 0.5f), Transform.position);
             Engine.Frame(0.25f);
             Assert.Equal(own, Transform.position);
+
+            // Disabled before a frame has blended it in: the camera stays where it is.
+            _camera.EnableCustomTransform(custom);
+            _camera.DisableCustomTransform();
+            Assert.False(_camera.IsCustomTransformEnabled);
+            Engine.Frame(0.25f);
+            Assert.Equal(own, Transform.position);
         }
     }
 }

@@ -97,7 +97,7 @@ namespace Tests
         [Theory]
         [InlineData(Scrollbar.Direction.LeftToRight, -220f, 0f, 0f, -200f, 0f)]
         [InlineData(Scrollbar.Direction.LeftToRight, -270f, 0f, 50f, -250f, 0f)]
-        [InlineData(Scrollbar.Direction.LeftToRight, 130f, 0f, 0f, -100f, 0f)]
+        [InlineData(Scrollbar.Direction.LeftToRight, 130f, 0f, 0f, 0f, 0f)]
         [InlineData(Scrollbar.Direction.LeftToRight, -900f, 0f, 0f, -400f, 0f)]
         [InlineData(Scrollbar.Direction.RightToLeft, 220f, 0f, 0f, 200f, 0f)]
         [InlineData(Scrollbar.Direction.RightToLeft, 270f, 0f, 50f, 250f, 0f)]

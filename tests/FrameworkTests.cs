@@ -150,8 +150,9 @@ namespace Tests
             Assert.False(camera.IsFollowing);
             StandInPlayer.Gestures.Pinch(2f, () => Frames(1));
             Assert.InRange(camera.transform.position.y, 0f, start.y * 0.6f);
-            StandInPlayer.Gestures.Twist(30f, () => Frames(1));
+            var log = Logged(() => StandInPlayer.Gestures.Twist(30f, () => Frames(1)));
             Assert.Equal(-5f, RotationDelta(camera), 3);
+            Assert.DoesNotContain("Failed to compute intersection", log);
         }
 
         private static void Drag()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Game.Model;
 using Game.Model.Player;
@@ -56,6 +57,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ASaveWhoseWagonCannotBeRestoredStartsANewTrainAndWarehouse()
+        {
+            Train.Upgrade(StatType.Speed);
+            Model.SaveModel();
+            // The wagon's asset is gone, and it has no stat to choose another by.
+            var train = JsonUtility.FromJson<TrainData>(PlayerPrefs.GetString(TrainModel.PLAYER_PREFS_TRAIN_MODEL_KEY));
+            train.Wagons[0] = new Item(RarityType.Common, new List<StatData>(), 9999);
+            PlayerPrefs.SetString(TrainModel.PLAYER_PREFS_TRAIN_MODEL_KEY, JsonUtility.ToJson(train));
+            var warehouse = JsonUtility.FromJson<WarehouseData>(PlayerPrefs.GetString(WarehouseModel.PLAYER_PREFS_WAREHOUSE_MODEL_KEY));
+            warehouse.Wagons[0] = train.Wagons[0];
+            PlayerPrefs.SetString(WarehouseModel.PLAYER_PREFS_WAREHOUSE_MODEL_KEY, JsonUtility.ToJson(warehouse));
+
+            var loaded = new GameModelContext();
+
+            Assert.Equal(0, loaded.TrainModel.TrainData.GetUpgradeData(StatType.Speed).UpgradeLevel);
+            Assert.Equal(new[] { 44, 30, 15, 16, 8 }, loaded.TrainModel.Wagons.Select(x => x.WagonDef.Id));
+            Assert.True(loaded.WarehouseModel.IsNewGame);
+            Assert.Equal(2, loaded.WarehouseModel.Wagons.Count(x => x.WagonDef != null));
+        }
+
+        [Fact]
         public void SimulateCatchesUpTheClosedTimeInOneStep()
         {
             Warehouse.WarehouseData.LastSimulatedSecond = DateTime.UtcNow.AddSeconds(-60);
@@ -86,6 +108,16 @@ namespace Tests
             var distance = Warehouse.CurrentDistance;
             Warehouse.Simulate();
             Assert.Equal(distance, Warehouse.CurrentDistance);
+
+            // A tenth of a second's wear left as a boost ends: its last second takes durability
+            // below zero, and the five minutes after it give nothing back.
+            var now = DateTime.UtcNow;
+            Warehouse.WarehouseData.CurrentDurability = Train.DurabilityLoss / 600.0;
+            Warehouse.WarehouseData.LastSimulatedSecond = now.AddMinutes(-5);
+            Warehouse.GetBoostData(BoostType.CargoCrew).ActivationTime = now.AddMinutes(-35);
+            Warehouse.Simulate();
+            Assert.Equal(-Train.DurabilityLoss * 0.9 / 60, Warehouse.CurrentDurability, 3);
+            Assert.Equal(distance + Train.Speed / 3600.0, Warehouse.CurrentDistance, 6);
         }
 
         [Fact]

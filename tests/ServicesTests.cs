@@ -135,10 +135,25 @@ namespace Tests
                 _ => AnalyticsManager.Log_Capabilities
             };
 
-            var json = SentJson(Captured(send), name);
+            // A device nine hours ahead of UTC.
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            JObject json;
+            try
+            {
+                json = SentJson(Captured(send), name);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
 
             Assert.Equal(SystemInfo.deviceUniqueIdentifier, (string)json["game_session"]["player_id"]);
             Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d[+-]\d\d:\d\d$", (string)json["event_timestamp"]);
+            var sentAt = DateTimeOffset.Parse((string)json["event_timestamp"], CultureInfo.InvariantCulture);
+            Assert.InRange((DateTimeOffset.UtcNow - sentAt).TotalMinutes, 0, 1);
             Assert.Equal(value, json["event_data"][field].ToString());
         }
 

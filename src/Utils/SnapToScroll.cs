@@ -187,9 +187,9 @@ namespace Utils
                 default:
                     throw new ArgumentOutOfRangeException();
             }
-            // Abs maps overscroll before the first unit to a positive index. Example, LeftToRight:
-            // x -720, UnitSize 350, Offset 0 gives round(2.06) = 2.
-            SetTargetIndex(Mathf.Abs(Mathf.RoundToInt((-currentPosition - Offset) / UnitSize)));
+            // Overscroll before the first unit gives a negative index, which SetTargetIndex clamps
+            // to 0. Example, LeftToRight: x -720, UnitSize 350, Offset 0 gives round(2.06) = 2.
+            SetTargetIndex(Mathf.RoundToInt((-currentPosition - Offset) / UnitSize));
         }
 
         private float GetPositionOfIndex(int index)

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         private static readonly List<(UnityWebRequest request, UnityWebRequestAsyncOperation operation)> _pending =
@@ -89,6 +89,11 @@ namespace UnityEngine.Networking
         }
 
         internal static void ClearPending() => _pending.Clear();
+
+        /// <summary>Unity frees the native request here; the stand-in holds nothing to free.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation

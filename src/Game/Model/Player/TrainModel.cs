@@ -445,9 +445,8 @@ namespace Game.Model.Player
 			try
 			{
 				Log.Debug($"Parsing TrainData!");
-				// If parsing or reference restoring fails, the error is logged and the constructor
-				// treats a null TrainData as a new player. A failed restore can still leave a
-				// parsed TrainData set.
+				// If parsing or reference restoring fails, the error is logged, TrainData is left
+				// null and the constructor treats that as a new player.
 				TrainData = JsonUtility.FromJson<TrainData>(text);
 				Log.Debug($"Fixing references in TrainData!");
 				RestoreReferencesInTrainData(TrainData);
@@ -456,6 +455,7 @@ namespace Game.Model.Player
 			catch (Exception ex)
 			{
 				Log.Error($"Can't deserialize TrainData! {ex}");
+				TrainData = null;
 			}
 		}
 

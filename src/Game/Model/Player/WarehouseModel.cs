@@ -267,7 +267,8 @@ namespace Game.Model.Player
 				secondsCount = Mathf.RoundToInt(secondsCount / (1f / UpdateInterval));
 			}
 
-			int secondsCountWithOptimalDurability = Math.Min(secondsCount, secondsWithOptimalDurability);
+			// Durability a boosted step left below zero gives no seconds, not a negative count.
+			int secondsCountWithOptimalDurability = Math.Max(0, Math.Min(secondsCount, secondsWithOptimalDurability));
 			WarehouseData.CurrentDurability -= trainModel.DurabilityLoss / 60f * secondsCountWithOptimalDurability;
 			WarehouseData.CurrentDistance += trainModel.Speed / 3600f * secondsCountWithOptimalDurability;
 			// Cargo
@@ -522,8 +523,8 @@ namespace Game.Model.Player
 		}
 		
 		/// <summary>
-		/// WarehouseData is left as it was when the key is missing, the text is empty, or parsing
-		/// throws. The error is logged, not rethrown.
+		/// WarehouseData is left as it was when the key is missing or the text is empty, and null
+		/// when parsing or restoring throws. The error is logged, not rethrown.
 		/// </summary>
 		public void LoadModel()
 		{
@@ -547,6 +548,7 @@ namespace Game.Model.Player
 			catch (Exception e)
 			{
 				Log.Error($"Can't deserialize WarehouseData! {e}");
+				WarehouseData = null;
 			}
 		}
 

@@ -41,10 +41,10 @@ namespace Game.Model.Shop
         {
             if (ShopData.SpecialOffer != null)
             {
-                // Clears only when the offer has expired and the day of month differs from its
-                // creation day, so one offer per day at most.
+                // Clears only when the offer has expired and the date differs from its creation
+                // day, so one offer per day at most.
                 if (ShopData.SpecialOffer.ExpireAt < localTime &&
-                    ShopData.SpecialOffer.CreatedAt.Day != localTime.Day)
+                    ShopData.SpecialOffer.CreatedAt.Date != localTime.Date)
                 {
                     ShopData.SpecialOffer = null;
                     _modelContext.EventAggregator.Trigger(new ShopSpecialOfferChangedEvent());

@@ -144,7 +144,11 @@ namespace Game.Presentation.Managers
 
             // The target's existing AudioSource is reused. A second call on the same target
             // therefore replaces its clip, loop flag and mixer group and restarts playback.
-            AudioSource audioSource = target.GetComponent<AudioSource>() ?? target.AddComponent<AudioSource>();
+            AudioSource audioSource = target.GetComponent<AudioSource>();
+            if (audioSource == null)
+            {
+                audioSource = target.AddComponent<AudioSource>();
+            }
 
             // Routing through the behaviour's mixer group puts spatial sounds under the same mixer
             // as the other sound effects.
@@ -163,7 +167,11 @@ namespace Game.Presentation.Managers
                 return;
             }
 
-            AudioSource audioSource = target.GetComponent<AudioSource>() ?? target.AddComponent<AudioSource>();
+            AudioSource audioSource = target.GetComponent<AudioSource>();
+            if (audioSource == null)
+            {
+                audioSource = target.AddComponent<AudioSource>();
+            }
 
             audioSource.outputAudioMixerGroup = ActiveBehaviour.MixerGroup;
             audioSource.clip = clip;
@@ -190,7 +198,11 @@ namespace Game.Presentation.Managers
                 return;
             }
 
-            AudioSource audioSource = target.GetComponent<AudioSource>() ?? target.AddComponent<AudioSource>();
+            AudioSource audioSource = target.GetComponent<AudioSource>();
+            if (audioSource == null)
+            {
+                audioSource = target.AddComponent<AudioSource>();
+            }
 
             audioSource.outputAudioMixerGroup = ActiveBehaviour.MixerGroup;
             // PlayOneShot leaves the source's clip untouched, so it can overlap a clip already
