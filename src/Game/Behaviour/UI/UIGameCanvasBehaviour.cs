@@ -251,9 +251,8 @@ namespace Game.Behaviour.UI
 
         void RefreshButtons()
         {
-            // This condition matches the PowerUpNotify check, so the mark and the level-up button
-            // switch together. Keep both comparisons in step.
-            // As in the train popup, the last level can't be raised, whatever the distance.
+            // The distance comparison matches the PowerUpNotify check; keep both in step. Unlike
+            // the mark, the button also stays off at the last level, as in the train popup.
             LevelUpButton.interactable = Context.GameModel.WarehouseModel.CurrentDistance >=
                                          Context.GameModel.TrainModel.NextLevelDistance &&
                                          !Context.GameModel.TrainModel.IsMaxUpgradeLevel(StatType.Power);
