@@ -72,7 +72,7 @@ public class DebugTool : PixelUnityBehavior<PresentationContext>
             Context.GameModel.WarehouseModel.CargoAmounts[i] += 1000000;
         }
 
-        Context.GameModel.WarehouseModel.CargoAmounts[5] += 5000;
+        Context.GameModel.WarehouseModel.CargoAmounts[(int)CargoType.Gem] += 5000;
     }
 
     public void LevelUp()

@@ -295,9 +295,9 @@ namespace Game.Model
 	{
 		public static CargoType ToCargoType(this StatType statType)
 		{
-			// Depends on the five cargo StatType values sitting exactly 5 above their CargoType
-			// counterparts, in the same order.
-			return (CargoType) ( (int) statType - 5 );
+			// Depends on the five cargo StatType values starting at CargoWood, in the same order as
+			// their CargoType counterparts.
+			return (CargoType) ( (int) statType - (int) StatType.CargoWood );
 		}
 	}
 }

@@ -212,12 +212,12 @@ namespace Game.Model.Player
 				// A video offer starts a 1.5-hour wait before the next video reward.
 				WarehouseData.NextVideoRewardTime = DateTime.UtcNow.AddHours(1.5f);
 			}
-			WarehouseData.CargoAmounts[5] += gemShopDefinition.GemAmount;
+			WarehouseData.CargoAmounts[(int)CargoType.Gem] += gemShopDefinition.GemAmount;
 		}
 		
 		public void AddSpecialOfferGemPack(SpecialOfferGemDefinition specialOfferGemDefinition)
 		{
-			WarehouseData.CargoAmounts[5] += specialOfferGemDefinition.RewardBaseAmount + specialOfferGemDefinition.RewardExtraAmount;
+			WarehouseData.CargoAmounts[(int)CargoType.Gem] += specialOfferGemDefinition.RewardBaseAmount + specialOfferGemDefinition.RewardExtraAmount;
 		}
 
 		/// <summary>

@@ -226,7 +226,7 @@ namespace Game.Model.Shop
             possibleStat3.Remove(stat2);
 
             var stat3 = possibleStat3[UnityEngine.Random.Range(0, possibleStat3.Count)];
-            var wagonStatAdd = _modelContext.Definitions.GetSpecialOfferConfigDefinitionInt("WagonBestAttributeAddition");
+            var wagonStatAdd = _modelContext.Definitions.GetSpecialOfferConfigDefinitionInt(SpecialOfferConfigDefinition.WAGON_BEST_ATTRIBUTE_ADDITION);
             
             List<StatData> stats = new List<StatData>()
             {

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Utils;
 using Game.Behaviour.UI.Popups.SpecialOfferBase;
 using Game.Behaviour.UI.Popups.MultipleItemsRewardReceivedPopup;
+using Game.Model;
 
 namespace Game.Presentation.UI.Popups.SpecialOfferWagonPopup
 {
@@ -31,7 +32,7 @@ namespace Game.Presentation.UI.Popups.SpecialOfferWagonPopup
 
         protected override string GetStoreProductId()
         {
-            return Context.GameModel.Definitions.GetSpecialOfferConfigDefinitionString("WagonStoreProductId");
+            return Context.GameModel.Definitions.GetSpecialOfferConfigDefinitionString(SpecialOfferConfigDefinition.WAGON_STORE_PRODUCT_ID);
         }
     }
 }
