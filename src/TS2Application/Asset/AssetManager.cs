@@ -86,7 +86,7 @@ namespace TS2Application.Asset
 			}
 
 			// Unity's bool conversion is false for destroyed objects as well as null.
-			return (bool)asset ? asset : GetMissingSprite();
+			return asset ? asset : GetMissingSprite();
 		}
 		
 		public Sprite FindSprite(string spriteId) {

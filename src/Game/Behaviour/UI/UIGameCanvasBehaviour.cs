@@ -111,14 +111,14 @@ namespace Game.Behaviour.UI
                 return;
             
             SwitchWorld(false);
-            var popup = (TutorialPopupBehaviour)Context.PopupManager.Open<TutorialPopupBehaviour>();
+            var popup = Context.PopupManager.Open<TutorialPopupBehaviour>();
             popup.Init(() => { SwitchWorld(true); });
         }
 
         private void OpenShopPopup()
         {
             SwitchWorld(false);
-            var popup = (ShopPopupBehaviour)Context.PopupManager.Open<ShopPopupBehaviour>();
+            var popup = Context.PopupManager.Open<ShopPopupBehaviour>();
             // The shop and gem shop share one popup and differ only by the first Init argument, 0
             // here and 1 for gems.
             popup.Init(0, () => { SwitchWorld(true); });
@@ -135,19 +135,19 @@ namespace Game.Behaviour.UI
             switch (model.GetSpecialOfferType())
             {
                 case SpecialOfferDefinition.SpecialOfferType.Gems:
-                    var popupGem = (SpecialOfferGemPopupBehaviour)Context.PopupManager.Open<SpecialOfferGemPopupBehaviour>();
+                    var popupGem = Context.PopupManager.Open<SpecialOfferGemPopupBehaviour>();
                     popupGem.Init(() => { SwitchWorld(true); });
                     break;
                 case SpecialOfferDefinition.SpecialOfferType.Locomotive:
-                    var popupLocomotive = (SpecialOfferLocomotivePopupBehaviour)Context.PopupManager.Open<SpecialOfferLocomotivePopupBehaviour>();
+                    var popupLocomotive = Context.PopupManager.Open<SpecialOfferLocomotivePopupBehaviour>();
                     popupLocomotive.Init(() => { SwitchWorld(true); });
                     break;
                 case SpecialOfferDefinition.SpecialOfferType.Wagons:
-                    var popupWagon = (SpecialOfferWagonsPopupBehaviour)Context.PopupManager.Open<SpecialOfferWagonsPopupBehaviour>();
+                    var popupWagon = Context.PopupManager.Open<SpecialOfferWagonsPopupBehaviour>();
                     popupWagon.Init(() => { SwitchWorld(true); });
                     break;
                 case SpecialOfferDefinition.SpecialOfferType.Boosts:
-                    var popupBoosts = (SpecialOfferBoostsPopupBehaviour)Context.PopupManager.Open<SpecialOfferBoostsPopupBehaviour>();
+                    var popupBoosts = Context.PopupManager.Open<SpecialOfferBoostsPopupBehaviour>();
                     popupBoosts.Init(() => { SwitchWorld(true); });
                     break;
                 default:
@@ -158,32 +158,32 @@ namespace Game.Behaviour.UI
         private void OpenGemShopPopup()
         {
             SwitchWorld(false);
-            var popup = (ShopPopupBehaviour)Context.PopupManager.Open<ShopPopupBehaviour>();
+            var popup = Context.PopupManager.Open<ShopPopupBehaviour>();
             popup.Init(1, () => { SwitchWorld(true); });
         }
         private void OpenWarehousePopup()
         {
             SwitchWorld(false);
-            var popup = (WarehousePopupBehaviour)Context.PopupManager.Open<WarehousePopupBehaviour>();
+            var popup = Context.PopupManager.Open<WarehousePopupBehaviour>();
             popup.Init(() => { SwitchWorld(true); });
         }
         private void OpenBoostsPopup()
         {
             SwitchWorld(false);
-            var popup = (TrainPopupBehaviour)Context.PopupManager.Open<TrainPopupBehaviour>();
+            var popup = Context.PopupManager.Open<TrainPopupBehaviour>();
             // Boosts and train stats share TrainPopupBehaviour, with 0 for boosts and 1 for stats.
             popup.Init(0, () => { SwitchWorld(true); });
         }
         private void OpenTrainStatsPopup()
         {
             SwitchWorld(false);
-            var popup = (TrainPopupBehaviour)Context.PopupManager.Open<TrainPopupBehaviour>();
+            var popup = Context.PopupManager.Open<TrainPopupBehaviour>();
             popup.Init(1, () => { SwitchWorld(true); });
         }
         private void OpenOptionsPopup()
         {
             SwitchWorld(false);
-            var popup = (OptionsPopupBehaviour)Context.PopupManager.Open<OptionsPopupBehaviour>();
+            var popup = Context.PopupManager.Open<OptionsPopupBehaviour>();
             popup.Init(() => { SwitchWorld(true); });
         }
 
