@@ -418,7 +418,6 @@ namespace Utils
 
         private void NormalizeTargetIndexAndTransform()
         {
-            float blockWidth = UnitWidth * (UnitCount / 3);
             Vector3 localPosition = _targetTransform.localPosition;
             localPosition.x += Offset;
             bool transformNormalized = false;
@@ -427,12 +426,12 @@ namespace Utils
             // third copy shifts it right.
             if (_scrollTargetIndex < UnitCount / 3)
             {
-                localPosition.x -= blockWidth;
+                localPosition.x -= BlockWidth;
                 transformNormalized = true;
             }
             if (_scrollTargetIndex >= 2 * UnitCount / 3)
             {
-                localPosition.x += blockWidth;
+                localPosition.x += BlockWidth;
                 transformNormalized = true;
             }
 

@@ -40,8 +40,7 @@ namespace Game.Model
 
         public void InitCommands()
         {
-            var commandProcessor = new CommandProcessor<GameModelContext>(this);
-            _commandProcessor = commandProcessor;
+            _commandProcessor = new CommandProcessor<GameModelContext>(this);
         }
 
         private void ConstructModelManagers()

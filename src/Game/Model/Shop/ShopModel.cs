@@ -125,11 +125,10 @@ namespace Game.Model.Shop
                 StatType.DurabilityLoss
             };
 
-            // This is the same list, not a copy; two random stats of the three remain.
-            var possibleLocomotiveStatTypes = locomotiveStatTypes;
-            while (possibleLocomotiveStatTypes.Count > 2)
+            // Two random stats of the three remain.
+            while (locomotiveStatTypes.Count > 2)
             {
-                possibleLocomotiveStatTypes.RemoveAt(UnityEngine.Random.Range(0, possibleLocomotiveStatTypes.Count));    
+                locomotiveStatTypes.RemoveAt(UnityEngine.Random.Range(0, locomotiveStatTypes.Count));    
             }
 
             List<CargoType> cargoTypes = new List<CargoType>()
@@ -149,7 +148,7 @@ namespace Game.Model.Shop
                 new StatData(StatType.Power, power)
             };
 
-            foreach (var statType in possibleLocomotiveStatTypes)
+            foreach (var statType in locomotiveStatTypes)
             {
                 int statValue;
                 if (statType == StatType.DurabilityLoss)
