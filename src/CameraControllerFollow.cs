@@ -41,13 +41,13 @@ public class CameraControllerFollow : CameraController
             {
                 // The unit direction from the camera's local position towards the world point
                 // under the desired screen position.
-                Vector3 desiredCameraOrigin =
+                Vector3 desiredViewDirection =
                     (_cameraModel.ScreenToWorldPoint(_desiredPositionOnScreen) -
                      _camera.transform.localPosition).normalized;
                 float distance = Vector3.Distance(_followObject.position, _cameraModel.Position);
                 // The camera position that keeps the current distance and places the object along
                 // that direction.
-                Vector3 trialTargetPos = _followObject.position - desiredCameraOrigin * distance;
+                Vector3 trialTargetPos = _followObject.position - desiredViewDirection * distance;
 
                 // Scale the direction by magnitude of y axis, so we move around parallel to horizontal plane.
                 Vector3 trialTargetPosOnPlane = trialTargetPos + _cameraModel.Forward *

@@ -15,14 +15,14 @@ public class RandomLocoLooper : PixelUnityBehavior<PresentationContext>
     private void Start()
     {
         _train = GetComponent<AITrainBehaviour>();
-        StartCoroutine(Magic());
+        StartCoroutine(CycleLocomotives());
     }
 
     /// <summary>
     /// Runs for this object's lifetime. Every WaitTime seconds it generates a new locomotive at the
     /// train's current level, installs it, and respawns the train.
     /// </summary>
-    private IEnumerator Magic()
+    private IEnumerator CycleLocomotives()
     {
         var offset = 0;
         while (true)

@@ -130,7 +130,7 @@ namespace Tests
         {
             Action send = name switch
             {
-                "registration" => AnalyticsManager.Log_Registation,
+                "registration" => AnalyticsManager.Log_Registration,
                 "login" => AnalyticsManager.Log_Login,
                 _ => AnalyticsManager.Log_Capabilities
             };

@@ -14,7 +14,7 @@ namespace Utils
 		/// <summary>
 		/// Last panel reported. It starts at 0, so no notice fires until a drag leaves panel 0.
 		/// </summary>
-		private int deltaActivePanel;
+		private int _lastActivePanel;
 
 		private void Reset()
 		{
@@ -41,9 +41,9 @@ namespace Utils
 		public void OnDrag(PointerEventData eventData)
 		{
 			var currentActivePanel = ActivePanel;
-			if (currentActivePanel != deltaActivePanel)
+			if (currentActivePanel != _lastActivePanel)
 			{
-				deltaActivePanel = currentActivePanel;
+				_lastActivePanel = currentActivePanel;
 				OnPanelChanged?.Invoke(currentActivePanel);
 			}
 		}

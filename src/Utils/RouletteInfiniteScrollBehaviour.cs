@@ -181,15 +181,15 @@ namespace Utils
                 {
                     // i * UnitCount is divided by 3 as a whole. Example: i = 2 and UnitCount 15
                     // give 2 + 10 = 12 for target 2.
-                    int index1 = _targetIndex + i * UnitCount / 3;
+                    int copyIndex = _targetIndex + i * UnitCount / 3;
 
-                    float distance = Mathf.Abs(GetPositionOfIndex(index1) - currentPosition);
+                    float distance = Mathf.Abs(GetPositionOfIndex(copyIndex) - currentPosition);
                     if (distance >= distanceToCurrentBestLocator)
                     {
                         continue;
                     }
 
-                    _scrollTargetIndex = index1;
+                    _scrollTargetIndex = copyIndex;
                     distanceToCurrentBestLocator = distance;
                 }
             }

@@ -17,10 +17,10 @@ namespace TS2Application.Networking {
         
         protected override void Init()
         {
-            var vars = CommonApplication.AppConfig.GetCurrentEnv();
+            var currentEnv = CommonApplication.AppConfig.GetCurrentEnv();
             
             UnityEngine.Application.SetStackTraceLogType(UnityEngine.LogType.Log,
-                vars.Logging < DalleMex.Libraries.Logging.LogLevel.Error ? UnityEngine.StackTraceLogType.None : UnityEngine.StackTraceLogType.ScriptOnly);
+                currentEnv.Logging < DalleMex.Libraries.Logging.LogLevel.Error ? UnityEngine.StackTraceLogType.None : UnityEngine.StackTraceLogType.ScriptOnly);
             // Keeps the screen on while the game runs.
             UnityEngine.Screen.sleepTimeout = UnityEngine.SleepTimeout.NeverSleep;
 

@@ -75,7 +75,7 @@ namespace Game.Model.Player
 			if (TrainData == null)
 			{
 				FirebaseAnalytics.LogEvent(FirebaseAnalytics.EventSignUp, FirebaseAnalytics.ParameterMethod, "google_play");
-				AnalyticsManager.Log_Registation();
+				AnalyticsManager.Log_Registration();
 				Init();
 			}
 			// Login is logged on every construction, including right after a sign-up.

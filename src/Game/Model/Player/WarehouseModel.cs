@@ -20,7 +20,7 @@ namespace Game.Model.Player
 		public readonly List<int> WagonCrateRarityChances;
 		public readonly List<int> GoldenCrateRarityChances;
 		
-		public readonly List<int> LocomotiveContainerRariryChances;
+		public readonly List<int> LocomotiveContainerRarityChances;
 		public readonly List<int> GoldenContainerRarityChances;
 		
 		public bool IsNewGame;
@@ -63,7 +63,7 @@ namespace Game.Model.Player
 			WagonCrateRarityChances = new List<int> {60, 23, 11, 5, 1};
 			GoldenCrateRarityChances = new List<int> {0, 0, 50, 35, 15};
 			
-			LocomotiveContainerRariryChances = new List<int> {52, 25, 13, 8, 2};
+			LocomotiveContainerRarityChances = new List<int> {52, 25, 13, 8, 2};
 			GoldenContainerRarityChances = new List<int> {0, 0, 45, 35, 20};
 			
 			LoadModel();
@@ -169,7 +169,7 @@ namespace Game.Model.Player
 					break;
 
 				case 2:
-					newItem = generator.GenerateLocomotive(trainLevel, LocomotiveContainerRariryChances);
+					newItem = generator.GenerateLocomotive(trainLevel, LocomotiveContainerRarityChances);
 					AddLocomotive(newItem);
 
 					GenerateLocoPrice();

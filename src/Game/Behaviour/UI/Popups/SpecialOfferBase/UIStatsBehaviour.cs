@@ -51,9 +51,9 @@ namespace Game.Behaviour.UI.Popups.SpecialOfferBase
             BonusesPanel.SetActive(index > 0);
         }
 
-        private int AddStatInfo(int currentIndex, Item locomotive, StatType stat)
+        private int AddStatInfo(int currentIndex, Item item, StatType stat)
         {
-            var value = locomotive.GetStatValue(stat);
+            var value = item.GetStatValue(stat);
             if (value == 0)
             {
                 return currentIndex;
@@ -64,9 +64,9 @@ namespace Game.Behaviour.UI.Popups.SpecialOfferBase
             return currentIndex + 1;
         }
 
-        private int AddBonusStatInfo(int currentIndex, Item locomotive, StatType stat)
+        private int AddBonusStatInfo(int currentIndex, Item item, StatType stat)
         {
-            var value = locomotive.GetStatValue(stat);
+            var value = item.GetStatValue(stat);
             if (value == 0)
             {
                 return currentIndex;
@@ -76,7 +76,7 @@ namespace Game.Behaviour.UI.Popups.SpecialOfferBase
 
             // A locomotive bonus is shown as percent; any other item is shown as a per-minute
             // rate.
-            if (locomotive.LocoDef != null)
+            if (item.LocoDef != null)
             {
                 Bonus[currentIndex].InitStatPercents(stat, value);
             }

@@ -121,7 +121,7 @@ namespace Game.Behaviour.UI.Popups.TrainPopup
             SwitchTab(selectTab);
 
             InitBoostsTab();
-            InitStatesTab();
+            InitStatsTab();
         }
 
         public override void OnClose()
@@ -247,7 +247,7 @@ namespace Game.Behaviour.UI.Popups.TrainPopup
         /// Also serves as the full refresh after an upgrade or power-up, so it rebinds every
         /// listener each time.
         /// </summary>
-        private void InitStatesTab()
+        private void InitStatsTab()
         {
             PowerValue.text = Context.GameModel.TrainModel.BasePower.ToString();
             SpeedValue.text = Context.GameModel.TrainModel.BaseSpeed + " mph";
@@ -352,7 +352,7 @@ namespace Game.Behaviour.UI.Popups.TrainPopup
         /// </summary>
         private void OnPowerup()
         {
-            InitStatesTab();
+            InitStatsTab();
             RefreshTitle();
         }
 
@@ -377,7 +377,7 @@ namespace Game.Behaviour.UI.Popups.TrainPopup
             Context.GameModel.TrainModel.Upgrade(stat);
             // Rebuilds texts, prices and button states so a maxed-out stat disables its button at
             // once.
-            InitStatesTab();
+            InitStatsTab();
         }
 
         private void RefreshTitle()

@@ -31,7 +31,7 @@ namespace Game.Presentation.UI.Popups.ShopPopup
             var warehouse = Context.GameModel.WarehouseModel;
             InitPack(0, WagonCrate, WagonCrateBuyButton, "Wagon Crate", warehouse.WagonCrateRarityChances);
             InitPack(1, GoldenCrate, GoldenCrateBuyButton, "Golden Crate", warehouse.GoldenCrateRarityChances);
-            InitPack(2, LocomotiveContainer, LocomotiveContainerBuyButton, "Locomotive Container", warehouse.LocomotiveContainerRariryChances);
+            InitPack(2, LocomotiveContainer, LocomotiveContainerBuyButton, "Locomotive Container", warehouse.LocomotiveContainerRarityChances);
             InitPack(3, GoldenContainer, GoldenContainerBuyButton, "Golden Container", warehouse.GoldenContainerRarityChances);
         }
 

@@ -311,9 +311,9 @@ namespace Game.Presentation.UI.Popups.WarehousePopup
             WagonList.gameObject.SetActive(true);
             LocomotiveList.gameObject.SetActive(false);
 
-            var filterApplied = _showWagonCargoFilter.All(x => x == false);
+            var noFilterOn = _showWagonCargoFilter.All(x => x == false);
             var instances = Context.GameModel.WarehouseModel.Wagons;
-            if (!filterApplied)
+            if (!noFilterOn)
             {
                 instances = instances.Where(wagon => wagon.Stats.Any(x => _showWagonCargoFilter[(int)x.Type])).ToList();
             }
