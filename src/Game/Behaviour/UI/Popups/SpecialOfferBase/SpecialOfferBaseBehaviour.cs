@@ -10,12 +10,12 @@ namespace Game.Behaviour.UI.Popups.SpecialOfferBase
     using UnityEngine.UI;
     using Utils;
 
+    /// <summary>
+    /// Base for offers sold under one store product id; subclasses supply the product id, build
+    /// the content and grant the reward.
+    /// </summary>
     public abstract partial class SpecialOfferBaseBehaviour : GamePopupBehaviour<PresentationContext>
     {
-        /// <summary>
-        /// Base for offers sold under one store product id; subclasses supply the product id, build
-        /// the content and grant the reward.
-        /// </summary>
         public Transform OfferItemsRoot;
         public TMP_Text RemainingTimeText;
         public TMP_Text PriceText;

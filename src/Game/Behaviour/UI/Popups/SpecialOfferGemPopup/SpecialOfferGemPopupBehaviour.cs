@@ -10,12 +10,12 @@ namespace Game.Behaviour.UI.Popups.SpecialOfferGemPopup
     using UnityEngine;
     using Utils;
 
+    /// <summary>
+    /// Popup listing every gem pack definition as its own offer row, with a shared
+    /// remaining-time label.
+    /// </summary>
     public partial class SpecialOfferGemPopupBehaviour : GamePopupBehaviour<PresentationContext>
     {
-        /// <summary>
-        /// Popup listing every gem pack definition as its own offer row, with a shared
-        /// remaining-time label.
-        /// </summary>
         public Transform OfferItemsRoot;
         public TMP_Text RemainingTimeText;
         // prefabs
