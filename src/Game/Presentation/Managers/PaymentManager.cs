@@ -34,9 +34,9 @@ namespace Game.Presentation.Managers
             // by their StoreProductId, so the two must match.
             List<string> productIds = new List<string>
             {
-                "pack_1",
-                "pack_2",
-                "pack_3",
+                $"pack_1",
+                $"pack_2",
+                $"pack_3",
             };
             
             _payments = new SimplePayments(productIds, new SimplePayments.Callbacks

@@ -1,7 +1,6 @@
 namespace Game.Behaviour.UI.Popups.SpecialOfferBoostPopup
 {
     using Game.Behaviour.UI.Popups.SpecialOfferBase;
-    using Game.Model;
 
     /// <summary>
     /// Boost offer with a product id only; a successful payment grants nothing here and no content
@@ -19,7 +18,7 @@ namespace Game.Behaviour.UI.Popups.SpecialOfferBoostPopup
 
         protected override string GetStoreProductId()
         {
-            return Context.GameModel.Definitions.GetSpecialOfferConfigDefinitionString(SpecialOfferConfigDefinition.BOOST_STORE_PRODUCT_ID);
+            return Context.GameModel.Definitions.GetSpecialOfferConfigDefinitionString("BoostStoreProductId");
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Game.Behaviour.UI.Popups.SpecialOfferLocomotivePopup
 
         protected override string GetStoreProductId()
         {
-            return Context.GameModel.Definitions.GetSpecialOfferConfigDefinitionString(SpecialOfferConfigDefinition.LOCO_STORE_PRODUCT_ID);
+            return Context.GameModel.Definitions.GetSpecialOfferConfigDefinitionString("LocoStoreProductId");
         }
     }
 }

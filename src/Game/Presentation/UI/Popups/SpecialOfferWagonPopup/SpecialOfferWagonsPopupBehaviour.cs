@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Utils;
 using Game.Behaviour.UI.Popups.SpecialOfferBase;
 using Game.Behaviour.UI.Popups.MultipleItemsRewardReceivedPopup;
-using Game.Model;
 
 namespace Game.Presentation.UI.Popups.SpecialOfferWagonPopup
 {
@@ -32,7 +31,7 @@ namespace Game.Presentation.UI.Popups.SpecialOfferWagonPopup
 
         protected override string GetStoreProductId()
         {
-            return Context.GameModel.Definitions.GetSpecialOfferConfigDefinitionString(SpecialOfferConfigDefinition.WAGON_STORE_PRODUCT_ID);
+            return Context.GameModel.Definitions.GetSpecialOfferConfigDefinitionString("WagonStoreProductId");
         }
     }
 }
